@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void BallCollidedDelegate(PlayerPiece playerPiece);
+
 public class BallCollision : MonoBehaviour
 {
     /// <summary>

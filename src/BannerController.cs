@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Flickball.Utils;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

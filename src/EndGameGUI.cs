@@ -181,12 +181,12 @@ public class EndGameGUI : MonoBehaviour {
 		// The winner is named by the team on its jersey when one is set, and otherwise by a
 		// player-1, player-2 or computer key. The result is always a localisation key.
 		if(player == GameController.currentGame.player1)
-			if((Jersey.Team) PurchaseInfoNew.getPlayerOneTeamJersey.teamJersey != Jersey.Team.None)
+			if(PurchaseInfoNew.getPlayerOneTeamJersey.teamJersey != TeamJersey.None)
 				text += PurchaseInfoNew.getPlayerOneTeamJersey.teamJersey.ToString().ToLower();
 			else
 				text = "player-1";
 		
-		else if((Jersey.Team) PurchaseInfoNew.getPlayerTwoTeamJersey.teamJersey != Jersey.Team.None)
+		else if(PurchaseInfoNew.getPlayerTwoTeamJersey.teamJersey != TeamJersey.None)
 			text += PurchaseInfoNew.getPlayerTwoTeamJersey.teamJersey.ToString().ToLower();
 		else if (player.type == global::Flickball.DataModel.Player.Type.AI)
 			text = "computer";

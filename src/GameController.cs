@@ -874,7 +874,7 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	private void ResetPlayerPieces() {
+	public void ResetPlayerPieces() {
 		// Each team has exactly 10 outfield pieces, so team.positions and team.rotations need at
 		// least 10 entries.
 		for (int i = 0; i < 10; i++) {

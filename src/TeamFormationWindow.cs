@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-using Flickball.DataModel.Team;
+using static Flickball.DataModel.Team;
 
 /// <summary>
 /// Centred window where the player picks one of three formations and confirms it; the confirm only

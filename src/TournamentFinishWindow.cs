@@ -196,7 +196,7 @@ public class TournamentFinishWindow : MonoBehaviour {
     /// </summary>
     private void DrawTeam(int i) {
         if (tourTeams != null) {        
-            if (tourTeams[i].playerType == PlayerType.Human) { //If the position is that of the player, highlight it
+            if (tourTeams[i].playerType == TournamentTeam.Type.Human) { //If the position is that of the player, highlight it
                 _textStyle.normal.textColor = playerTextColor;
             } else {
                 _textStyle.normal.textColor = textColor;    

@@ -1,0 +1,46 @@
+using UnityEngine;
+using Flickball.DataModel;
+
+/// <summary>
+/// One piece on the field, spawned by GameController from its prefab. The selection marker shows
+/// the piece holding the ball, the highlight the pieces its side may move.
+/// </summary>
+public class PlayerPiece : MonoBehaviour {
+	public Player player;
+	public bool isGoalKeeper;
+	public TeamState teamState;
+	public TeamJersey teamColour;
+
+	public Renderer selectionMarker;
+	public Renderer highlightMarker;
+
+	public void Select() {
+		selectionMarker.enabled = true;
+	}
+
+	public void Unselect() {
+		selectionMarker.enabled = false;
+	}
+
+	public void Highlight() {
+		highlightMarker.enabled = true;
+	}
+
+	public void Unhighlight() {
+		highlightMarker.enabled = false;
+	}
+
+	/// <summary>
+	/// Player two's pieces face the other way, toward -x.
+	/// </summary>
+	public Quaternion GetDefaultRotation() {
+		return GetDefaultRotation(GameController.currentGame != null && player == GameController.currentGame.player2);
+	}
+
+	/// <summary>
+	/// A piece faces the goal it attacks: +x, or -x when flipped.
+	/// </summary>
+	public static Quaternion GetDefaultRotation(bool flip) {
+		return Quaternion.Euler(0, flip ? 270 : 90, 0);
+	}
+}
