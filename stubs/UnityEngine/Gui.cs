@@ -119,7 +119,7 @@ namespace UnityEngine
 			return new Rect(r.x + f.origin.x, r.y + f.origin.y, r.width, r.height);
 		}
 
-		static bool Visible(Rect abs) => _frames.Peek().clip.Overlaps(abs) || (abs.width == 0 && abs.height == 0);
+		static bool Visible(Rect abs) => _frames.Peek().clip.Overlaps(abs);
 
 		internal static void Record(string kind, string text, Rect r)
 		{

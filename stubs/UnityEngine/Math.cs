@@ -216,7 +216,8 @@ namespace UnityEngine
 		public float yMax => y + height;
 		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
 		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public bool Overlaps(Rect o) => o.x < xMax && o.xMax > x && o.y < yMax && o.yMax > y;
+		/// <summary>True when the two share more than half a pixel each way.</summary>
+		public bool Overlaps(Rect o) => Math.Min(xMax, o.xMax) - Math.Max(x, o.x) > 0.5f && Math.Min(yMax, o.yMax) - Math.Max(y, o.y) > 0.5f;
 		public override string ToString() => string.Format("(x:{0:F0}, y:{1:F0}, width:{2:F0}, height:{3:F0})", x, y, width, height);
 	}
 

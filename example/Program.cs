@@ -1,0 +1,88 @@
+// The host's part: starts the splash scene and runs the engine stand-in's frame loop on typed
+// commands, one a line on standard input.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program {
+	const string usage = "commands: screen | click TEXT | tap X Y | drag X1 Y1 X2 Y2 [SECONDS] | press X Y | release X Y | wait SECONDS | quit";
+
+	public static void Main() {
+		Scenes.Register();
+		Engine.LoadScene(0);
+		Engine.Frame();
+		string line;
+		while ((line = Console.ReadLine()) != null && line.Trim() != "quit") {
+			if (line.Trim().Length > 0) Command(line);
+		}
+	}
+
+	/// <summary>Runs one typed command, and at least one frame.</summary>
+	public static void Command(string line) {
+		if (!Run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))) {
+			Console.WriteLine(usage);
+			Engine.Frame();
+		}
+	}
+
+	static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+
+	static bool Run(string[] words) {
+		try {
+			switch (words[0]) {
+				case "screen":
+					foreach (GuiItem item in Engine.Drawn)
+						if (item.alpha > 0.01f) Console.WriteLine(item);
+					Engine.Frame();
+					return true;
+				case "click":
+					string text = string.Join(" ", words, 1, words.Length - 1);
+					GuiItem button = Engine.Drawn.FindLast(i => i.kind == "button" && i.text == text && i.alpha > 0.01f);
+					if (button == null) {
+						Console.WriteLine("no button \"" + text + "\" on screen");
+						Engine.Frame();
+						return true;
+					}
+					Tap(button.rect.x + button.rect.width / 2, button.rect.y + button.rect.height / 2);
+					return true;
+				case "tap":
+					Tap(Number(words[1]), Number(words[2]));
+					return true;
+				case "drag":
+					float seconds = words.Length > 5 ? Number(words[5]) : 0.3f;
+					float x1 = Number(words[1]), y1 = Number(words[2]), x2 = Number(words[3]), y2 = Number(words[4]);
+					Engine.Press(x1, y1);
+					Engine.Frame();
+					int steps = Math.Max(1, (int)Math.Round(seconds / Engine.FixedStep));
+					for (int i = 1; i <= steps; i++) {
+						Engine.Move(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
+						Engine.Frame();
+					}
+					Engine.Release(x2, y2);
+					Engine.Frame();
+					return true;
+				case "press":
+					Engine.Press(Number(words[1]), Number(words[2]));
+					Engine.Frame();
+					return true;
+				case "release":
+					Engine.Release(Number(words[1]), Number(words[2]));
+					Engine.Frame();
+					return true;
+				case "wait":
+					Engine.Run(Number(words[1]));
+					return true;
+			}
+		}
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
+		}
+		return false;
+	}
+
+	static void Tap(float x, float y) {
+		Engine.Press(x, y);
+		Engine.Frame();
+		Engine.Release(x, y);
+		Engine.Frame();
+	}
+}
