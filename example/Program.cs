@@ -33,6 +33,7 @@ public static class Program {
 				case "screen":
 					foreach (GuiItem item in Engine.Drawn)
 						if (item.alpha > 0.01f) Console.WriteLine(item);
+					Seen();
 					Engine.Frame();
 					return true;
 				case "click":
@@ -77,6 +78,25 @@ public static class Program {
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// The stand-in draws no 3D scene: this prints where the camera sees the pieces and the ball.
+	/// </summary>
+	static void Seen() {
+		if (Camera.main == null) return;
+		foreach (PlayerPiece piece in UnityEngine.Object.FindObjectsOfType<PlayerPiece>()) {
+			if (piece.player == null || piece.transform.position.y < -50) continue;
+			string state = piece.selectionMarker.enabled ? " (has the ball)" : piece.highlightMarker.enabled ? " (can move)" : "";
+			Print("piece", piece.player.name + (piece.isGoalKeeper ? " keeper" : "") + state, piece.transform.position);
+		}
+		if (GameController.GetBall() != null) Print("ball", "", GameController.GetBall().transform.position);
+	}
+
+	static void Print(string kind, string text, Vector3 position) {
+		Vector3 p = Camera.main.WorldToScreenPoint(position);
+		if (p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" at [{2:F0}, {3:F0}]", kind, text, p.x, Screen.height - p.y));
 	}
 
 	static void Tap(float x, float y) {

@@ -104,7 +104,7 @@ public static class Scenes {
 			"highlightMarker", Renderer(Child(piecePrefab, "Highlight", Vector3.zero), "Highlight", false));
 
 		GameObject ballPrefab = Engine.Prefab("Ball");
-		Set(ballPrefab.AddComponent<Rigidbody>(), "drag", 0.2f);
+		Set(ballPrefab.AddComponent<Rigidbody>(), "drag", 0.5f);
 		GameObject flickBall = Child(ballPrefab, "FlickBall", Vector3.zero);
 		Set(flickBall.AddComponent<MeshCollider>(), "size", new Vector3(1.2f, 1.2f, 1.2f));
 		flickBall.AddComponent<BallCollision>();
@@ -113,9 +113,10 @@ public static class Scenes {
 		GameObject controller = new GameObject("GameController");
 		controller.AddComponent<NetworkView>();
 		ShootingInterface shooting = Set(controller.AddComponent<ShootingInterface>(), "enabled", false,
-			"angularDrag", 0.5f, "maxAngularVelocity", 50f, "maxSpeed", 80f, "maxPower", 1f);
+			"angularDrag", 0.5f, "maxAngularVelocity", 50f, "maxSpeed", 80f, "maxPower", 1f,
+			"launchAngle", 20f, "pullForFullPower", 250f, "curveForce", 40f, "maxShotTime", 4f);
 		PieceMovingInterface moving = Set(controller.AddComponent<PieceMovingInterface>(), "enabled", false,
-			"movementTime", 10, "carryHeight", 2f, "minBallDistance", 3f);
+			"movementTime", 5, "carryHeight", 2f, "minBallDistance", 3f, "pickRadius", 2f);
 		FlickoffController flickoff = Set(controller.AddComponent<FlickoffController>(),
 			"height", 5f, "initialRotationSpeed", 360f, "minVerticalSpeed", 20f, "maxVerticalSpeed", 30f, "maxHorizontalSpeed", 10f, "maxTime", 5f);
 		GameObject arrow = Child(controller, "Arrow", Vector3.zero);
@@ -244,7 +245,7 @@ public static class Scenes {
 			"gameRulesWindow", rules, "howToPlayWindow", howToPlay, "aboutWindow", about, "prePurchaseWindow", prePurchase, "purchaseWindow", purchase,
 			"swipePurchaseWindow", swipePurchase, "purchaseJerseyWindow", purchaseJersey, "startInfoWindow", startInfo, "selectSwipeStartingTeam", selectTeam,
 			"confirmTeamSelectWindow", confirmTeam, "tournamentWindow", standings, "tournamentMatchWindow", round, "tournamentFinishWindow", finish,
-			"selectJerseyTournamentWindow", selectJersey, "teamJerseyContainers", jerseys);
+			"selectJerseyTournamentWindow", selectJersey, "teamJerseyContainers", jerseys, "matchMinutes", 5, "shootOutRounds", 5);
 	}
 
 	static Menu BuildMenu(string name, Menu.Type type, string xml, MenuButton buttonPrefab) {

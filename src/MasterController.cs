@@ -33,7 +33,14 @@ public class MasterController : MonoBehaviour {
 	public SelectJerseyTournamentWindow selectJerseyTournamentWindow;
 	public System.Collections.Generic.List<TeamJerseyContainer> teamJerseyContainers;
 
+	/// <summary>
+	/// A normal match runs this many minutes on the clock; a shoot-out this many rounds.
+	/// </summary>
+	public int matchMinutes;
+	public int shootOutRounds;
+
 	private static MasterController _instance;
+	private MatchType _matchType;
 
 	private void Awake() {
 		_instance = this;
@@ -46,30 +53,113 @@ public class MasterController : MonoBehaviour {
 		MainMenu();
 	}
 
+	/// <summary>
+	/// A tap during the demo brings the menu back.
+	/// </summary>
+	private void Update() {
+		if (isDemo && Input.GetMouseButtonUp(0)) {
+			StopPlay();
+			MainMenu();
+		}
+	}
+
+	/// <summary>
+	/// Player one is the human on this device, player two the computer or the second human; in the
+	/// demo both are computers. Player two plays from the other end.
+	/// </summary>
 	private static Game NewGame(Game.Type type, Game.Difficulty difficulty, Game.Mode mode) {
 		Game game = new Game();
 		game.type = type;
 		game.difficulty = difficulty;
 		game.mode = mode;
-		game.player1 = new Player();
-		game.player1.team = Team.GetPreset(Team.Preset._4321, false);
-		game.player2 = new Player();
-		game.player2.team = Team.GetPreset(Team.Preset._4321, true);
+		game.endGameCondition = (mode == Game.Mode.Normal) ? Game.EndGameCondition.Minutes : Game.EndGameCondition.Rounds;
+		game.player1 = NewPlayer(type == Game.Type.Demo, PurchaseInfoNew.getPlayerOneTeamJersey, "player-1", false);
+		game.player2 = NewPlayer(type == Game.Type.Demo || type == Game.Type.SinglePlayer, PurchaseInfoNew.getPlayerTwoTeamJersey, "player-2", true);
 		game.currentPlayer = game.player1;
 		return game;
+	}
+
+	private static Player NewPlayer(bool computer, JerseyPurchase jersey, string nameKey, bool flip) {
+		Player player = new Player();
+		player.type = computer ? Player.Type.AI : Player.Type.Human;
+		player.name = Localization.Text(computer ? "computer" : nameKey);
+		player.teamName = (jersey.teamJersey == TeamJersey.None) ? player.name : jersey.getLocalizedShortTeamName;
+		player.team = Team.GetPreset(Team.Preset._4321, flip);
+		return player;
+	}
+
+	/// <summary>
+	/// Ends whatever is in play: the clock, the foul-play countdown, a shot being followed, and the
+	/// controllers of both sides.
+	/// </summary>
+	private static void StopPlay() {
+		GameClock.Stop();
+		if (GameController.GetBall() != null) {
+			GameController.PublicStopFoulPlay();
+		}
+		GameController.Deactivate();
+		_instance.gameController.shootingInterface.StopAllCoroutines();
+		_instance.gameController.shootingAI.enabled = false;
+		_instance.gameController.movingAI.enabled = false;
+		GameController.currentGame.state = Game.State.Pause;
 	}
 
 	private static System.Exception Later(string issue) {
 		return new System.NotImplementedException(issue);
 	}
 
-	public static void CreateGame(Game.Type type) { throw Later("issue 4: match play"); }
-	public static void CreateGame(Game.Type type, Game.Difficulty difficulty, MatchType matchType) { throw Later("issue 4: match play"); }
-	public static void CreateGame(Game.Type type, Game.Difficulty difficulty, Game.Mode mode, MatchType matchType) { throw Later("issue 4: match play"); }
-	public static void EndGame() { throw Later("issue 4: match play"); }
-	public static void StartDemo() { throw Later("issue 4: match play"); }
-	public static void ShowInGameMenu() { throw Later("issue 4: match play"); }
-	public static void LeaveMatch() { throw Later("issue 4: match play"); }
+	public static void CreateGame(Game.Type type) {
+		CreateGame(type, Game.Difficulty.Normal, MatchType.NormalMatch);
+	}
+
+	public static void CreateGame(Game.Type type, Game.Difficulty difficulty, MatchType matchType) {
+		CreateGame(type, difficulty, Game.Mode.Normal, matchType);
+	}
+
+	/// <summary>
+	/// Sets up a new match and starts it: menus away, the match's own GUI up, the pieces back on
+	/// their formations and the flick-off, or the first penalty, next.
+	/// </summary>
+	public static void CreateGame(Game.Type type, Game.Difficulty difficulty, Game.Mode mode, MatchType matchType) {
+		StopPlay();
+		isDemo = (type == Game.Type.Demo);
+		_instance._matchType = matchType;
+		Game game = NewGame(type, difficulty, mode);
+		game.endGameConditionAmount = (mode == Game.Mode.Normal) ? _instance.matchMinutes : _instance.shootOutRounds;
+		GameController.currentGame = game;
+		_instance.logo.Hide();
+		_instance.mainMenu.Hide();
+		_instance.inGameMenu.Hide();
+		_instance.endGameGUI.Hide();
+		InGameGUI.SplashText(null);
+		InGameGUI.SetTimer(0.0f);
+		_instance.inGameGUI.enabled = true;
+		FlickoffController.ResetFlickOffController();
+		GameController.ResetNew();
+		CameraController.instance.Reset();
+		GameController.Activate();
+	}
+
+	/// <summary>
+	/// The match is over: play stops and the end-of-game window shows the result.
+	/// </summary>
+	public static void EndGame() {
+		StopPlay();
+		_instance.endGameGUI.Show(_instance._matchType);
+	}
+
+	public static void StartDemo() {
+		CreateGame(Game.Type.Demo, Game.Difficulty.Hard, MatchType.NormalMatch);
+	}
+
+	public static void ShowInGameMenu() {
+		_instance.inGameMenu.Show();
+	}
+
+	public static void LeaveMatch() {
+		StopPlay();
+		MainMenu();
+	}
 
 	/// <summary>
 	/// Play stops and the logo and main menu come back.

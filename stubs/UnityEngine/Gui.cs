@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not the engine): immediate-mode GUI drawn as text. Each frame
 // records the labels and buttons that OnGUI draws, with their screen rectangles; groups, areas
-// and scroll views offset and clip them. A click is a press at a point: the first button drawn
-// there, in call order, returns true once.
+// and scroll views offset and clip them. A click is a press at a point: in a pass of its own,
+// from the topmost OnGUI down, the first button there in call order returns true once.
 using System;
 using System.Collections.Generic;
 
@@ -98,7 +98,14 @@ namespace UnityEngine
 		static int _scrollIndex;
 		static readonly Dictionary<(MonoBehaviour, int), Vector2> _maxScroll = new Dictionary<(MonoBehaviour, int), Vector2>();
 
-		internal static void BeginFrame() { _items = new List<GuiItem>(); }
+		static bool _input;
+
+		/// <summary>The input pass hands the click to a button and records nothing; the drawing pass records.</summary>
+		internal static void BeginFrame(bool input)
+		{
+			_input = input;
+			if (!input) _items = new List<GuiItem>();
+		}
 
 		internal static void BeginBehaviour(MonoBehaviour owner)
 		{
@@ -124,15 +131,15 @@ namespace UnityEngine
 		internal static void Record(string kind, string text, Rect r)
 		{
 			Rect abs = Absolute(r);
-			if (string.IsNullOrEmpty(text) || !Visible(abs)) return;
+			if (_input || string.IsNullOrEmpty(text) || !Visible(abs)) return;
 			_items.Add(new GuiItem { kind = kind, text = text, rect = abs, alpha = color.a, owner = _owner });
 		}
 
 		static bool Clicked(Rect r, string text)
 		{
 			Rect abs = Absolute(r);
-			if (Visible(abs)) _items.Add(new GuiItem { kind = "button", text = text ?? "", rect = abs, alpha = color.a, owner = _owner });
-			if (click.HasValue && abs.Contains(click.Value) && _frames.Peek().clip.Contains(click.Value))
+			if (!_input && Visible(abs)) _items.Add(new GuiItem { kind = "button", text = text ?? "", rect = abs, alpha = color.a, owner = _owner });
+			if (_input && click.HasValue && abs.Contains(click.Value) && _frames.Peek().clip.Contains(click.Value))
 			{
 				click = null;
 				return true;

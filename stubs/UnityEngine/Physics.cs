@@ -70,7 +70,7 @@ namespace UnityEngine
 		/// <summary>Share of the speed kept by a bounce on the ground.</summary>
 		public static float bounciness = 0.5f;
 		/// <summary>How fast speed and spin fall away on the ground, per second.</summary>
-		public static float groundFriction = 1.5f;
+		public static float groundFriction = 4f;
 		public static float restSpeed = 0.3f;
 
 		internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
