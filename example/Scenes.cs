@@ -126,6 +126,7 @@ public static class Scenes {
 		MovingAI movingAI = Set(controller.AddComponent<MovingAI>(), "enabled", false,
 			"movingInterface", moving, "averageMoveDistance", 10f, "moveSpeed", 30f, "maxMoveTime", 2f);
 		controller.AddComponent<PlayerPieceController>();
+		controller.AddComponent<TeamFormationSelector>();
 
 		PlayerPiece[] guiPieces = new PlayerPiece[2];
 		for (int i = 0; i < 2; i++) {
@@ -245,7 +246,7 @@ public static class Scenes {
 			"gameRulesWindow", rules, "howToPlayWindow", howToPlay, "aboutWindow", about, "prePurchaseWindow", prePurchase, "purchaseWindow", purchase,
 			"swipePurchaseWindow", swipePurchase, "purchaseJerseyWindow", purchaseJersey, "startInfoWindow", startInfo, "selectSwipeStartingTeam", selectTeam,
 			"confirmTeamSelectWindow", confirmTeam, "tournamentWindow", standings, "tournamentMatchWindow", round, "tournamentFinishWindow", finish,
-			"selectJerseyTournamentWindow", selectJersey, "teamJerseyContainers", jerseys, "matchMinutes", 5, "shootOutRounds", 5);
+			"selectJerseyTournamentWindow", selectJersey, "teamJerseyContainers", jerseys, "matchMinutes", 5, "shootOutRounds", 5, "networkPort", 25000);
 	}
 
 	static Menu BuildMenu(string name, Menu.Type type, string xml, MenuButton buttonPrefab) {

@@ -38,9 +38,11 @@ public class MasterController : MonoBehaviour {
 	/// </summary>
 	public int matchMinutes;
 	public int shootOutRounds;
+	public int networkPort;
 
 	private static MasterController _instance;
 	private MatchType _matchType;
+	private System.Collections.Generic.Queue<Player> _choosingFormation = new System.Collections.Generic.Queue<Player>();
 
 	private void Awake() {
 		_instance = this;
@@ -89,10 +91,14 @@ public class MasterController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Ends whatever is in play: the clock, the foul-play countdown, a shot being followed, and the
-	/// controllers of both sides.
+	/// Ends whatever is in play: a formation choice, a foul window, the clock, the foul-play
+	/// countdown, a shot being followed, and the controllers of both sides.
 	/// </summary>
 	private static void StopPlay() {
+		_instance.StopAllCoroutines();
+		_instance._choosingFormation.Clear();
+		_instance.teamFormationWindow.Hide();
+		_instance.gameMessageWindow.Hide();
 		GameClock.Stop();
 		if (GameController.GetBall() != null) {
 			GameController.PublicStopFoulPlay();
@@ -137,7 +143,38 @@ public class MasterController : MonoBehaviour {
 		FlickoffController.ResetFlickOffController();
 		GameController.ResetNew();
 		CameraController.instance.Reset();
-		GameController.Activate();
+		// Before the flick-off each side played on this device chooses its formation.
+		_instance._choosingFormation.Clear();
+		if (mode == Game.Mode.Normal) {
+			foreach (Player side in new Player[] { game.player1, game.player2 }) {
+				if (side.type == Player.Type.Human && (side == game.player1 || type != Game.Type.MultiPlayerNetwork)) {
+					_instance._choosingFormation.Enqueue(side);
+				}
+			}
+		}
+		_instance.StartCoroutine(_instance.ChooseNextFormation());
+	}
+
+	/// <summary>
+	/// The window asks the next side for its formation once it has faded from the last; play
+	/// starts when no side is left.
+	/// </summary>
+	private System.Collections.IEnumerator ChooseNextFormation() {
+		while (teamFormationWindow.enabled) {
+			yield return null;
+		}
+		if (_choosingFormation.Count == 0) {
+			GameController.Activate();
+		}
+		else {
+			TeamFormationSelector.side = _choosingFormation.Dequeue();
+			teamFormationWindow.title = string.Format(Localization.Text("window-formation-title"), TeamFormationSelector.side.teamName);
+			teamFormationWindow.Show();
+		}
+	}
+
+	public static void FormationChosen() {
+		_instance.StartCoroutine(_instance.ChooseNextFormation());
 	}
 
 	/// <summary>
@@ -187,9 +224,21 @@ public class MasterController : MonoBehaviour {
 		_instance.mainMenu.Hide();
 		_instance.aboutWindow.Show();
 	}
-	public static void SetupNetworkGame() { throw Later("issue 5: network game"); }
-	public static void ShowFoulWindow() { throw Later("issue 5: fouls"); }
-	public static void ContinueAfterFoulWindow() { throw Later("issue 5: fouls"); }
+	/// <summary>
+	/// This side hosts the game and plays player one.
+	/// </summary>
+	public static void SetupNetworkGame() {
+		Network.InitializeServer(1, _instance.networkPort, false);
+		CreateGame(Game.Type.MultiPlayerNetwork);
+	}
+
+	public static void ShowFoulWindow() {
+		_instance.gameMessageWindow.Show();
+	}
+
+	public static void ContinueAfterFoulWindow() {
+		GameController.SetStateToAfterFoul();
+	}
 	public static void StartNewTournament() { throw Later("issue 6: tournament"); }
 	public static void ContinueTournament() { throw Later("issue 6: tournament"); }
 	public static void ShowStartSelectTeam() { throw Later("issue 6: tournament"); }

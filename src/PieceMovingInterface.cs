@@ -4,7 +4,7 @@ using Flickball.DataModel;
 /// <summary>
 /// The human's move phase: press one of the side's highlighted pieces, carry it over the field and
 /// let go to drop it. An untimed turn allows one move; a timed turn allows moves until movementTime
-/// runs out.
+/// runs out. A carried piece that touches an opponent's piece commits a foul.
 /// </summary>
 public class PieceMovingInterface : MonoBehaviour {
 	public int movementTime;
@@ -29,10 +29,10 @@ public class PieceMovingInterface : MonoBehaviour {
 	}
 
 	private void Update() {
-		if (_done) {
+		Game game = GameController.currentGame;
+		if (_done || game.state != Game.State.Moving) {
 			return;
 		}
-		Game game = GameController.currentGame;
 		if (GameController.IsMovementTimed()) {
 			game.moveTimeLeft = (int)(movementTime + 1 - (Time.time - _startTime));
 			if (game.moveTimeLeft <= 0) {
@@ -49,6 +49,11 @@ public class PieceMovingInterface : MonoBehaviour {
 			return;
 		}
 		piece.transform.position = GetValidPosition(new Vector3(point.x, carryHeight, point.z));
+		PlayerPiece victim = Touched();
+		if (victim != null) {
+			Foul(victim);
+			return;
+		}
 		if (Input.GetMouseButtonUp(0)) {
 			Drop();
 			if (!GameController.IsMovementTimed()) {
@@ -77,6 +82,31 @@ public class PieceMovingInterface : MonoBehaviour {
 		if (piece != null) {
 			piece.rigidbody.constraints = RigidbodyConstraints.FreezeRotation;
 			piece.rigidbody.isKinematic = true;
+		}
+	}
+
+	private PlayerPiece Touched() {
+		Bounds bounds = piece.collider.bounds;
+		foreach (PlayerPiece opponent in GameController.GetOpenentPlayerPieces()) {
+			if (opponent.collider.bounds.Intersects(bounds)) {
+				return opponent;
+			}
+		}
+		PlayerPiece keeper = GameController.GetOponentGoalKeeper();
+		return keeper.collider.bounds.Intersects(bounds) ? keeper : null;
+	}
+
+	/// <summary>
+	/// A foul in the mover's own penalty area gives the other side a penalty kick, anywhere else a
+	/// free kick; GameController takes the fouler from here.
+	/// </summary>
+	private void Foul(PlayerPiece victim) {
+		bool ownArea = (GameController.currentGame.currentPlayer == GameController.currentGame.player1) ? PlayingField.IsInsideLeftPenaltyArea(piece.transform.position) : PlayingField.IsInsideRightPenaltyArea(piece.transform.position);
+		if (ownArea) {
+			GameController.PenaltyKickCommited(victim);
+		}
+		else {
+			GameController.FreeKickCommited(victim);
 		}
 	}
 

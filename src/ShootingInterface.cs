@@ -42,7 +42,7 @@ public class ShootingInterface : MonoBehaviour {
 	private Vector3 _pressPosition;
 
 	private void Update() {
-		if (_shooting) {
+		if (_shooting || GameController.currentGame.state != Game.State.Shooting) {
 			return;
 		}
 		if (Input.GetMouseButtonDown(0)) {

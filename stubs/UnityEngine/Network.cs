@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's networking (not the engine, and no server): this side can host,
-// objects made through Network.Instantiate are plain copies, and an RPC reaches the peers that the
-// host connected to this stand-in.
+// Stand-in for the Unity engine's networking (not the engine): it runs no server and opens no
+// connection. This side can host (InitializeServer makes it the server), objects made through
+// Network.Instantiate are plain copies, and an RPC reaches the peer views that the host connected
+// to a view in this process.
 using System;
 using System.Collections.Generic;
 

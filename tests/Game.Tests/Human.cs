@@ -10,6 +10,7 @@ using UnityEngine;
 static class Human {
 	public static readonly HashSet<Game.State> statesSeen = new HashSet<Game.State>();
 	public static readonly HashSet<Game.ShotResult> resultsSeen = new HashSet<Game.ShotResult>();
+	public static readonly HashSet<Player> shooters = new HashSet<Player>();
 
 	static Game game { get { return GameController.currentGame; } }
 
@@ -27,6 +28,7 @@ static class Human {
 	/// land in it.
 	/// </summary>
 	public static void ShootAtGoal() {
+		shooters.Add(game.currentPlayer);
 		Vector3 ball = GameController.GetBall().transform.position;
 		Vector3 goal = new Vector3(game.currentPlayer == game.player1 ? 57 : -57, 0, 0);
 		Vector3 toGoal = new Vector3(goal.x - ball.x, 0, goal.z - ball.z);
@@ -43,15 +45,28 @@ static class Human {
 	}
 
 	/// <summary>
-	/// Carries one of the side's movable pieces five units toward the goal it attacks.
+	/// Carries one of the side's movable pieces five units toward the goal it attacks, along a way
+	/// clear of opponents.
 	/// </summary>
 	public static void MoveAPiece() {
+		Vector3 step = (game.currentPlayer == game.player1 ? Vector3.right : Vector3.left) * 5;
 		foreach (PlayerPiece piece in GameController.GetCurrentPlayerPieces()) {
-			if (piece == game.playerPieceWithBall) continue;
-			Vector3 target = piece.transform.position + (game.currentPlayer == game.player1 ? Vector3.right : Vector3.left) * 5;
-			Play.Do(Drag(OnScreen(piece.transform.position), OnScreen(target)));
+			if (piece == game.playerPieceWithBall || !Clear(piece.transform.position, step)) continue;
+			Play.Do(Drag(OnScreen(piece.transform.position), OnScreen(piece.transform.position + step)));
 			return;
 		}
+	}
+
+	static bool Clear(Vector3 from, Vector3 step) {
+		List<PlayerPiece> opponents = new List<PlayerPiece>(GameController.GetOpenentPlayerPieces()) { GameController.GetOponentGoalKeeper() };
+		for (float t = 0; t <= 1; t += 0.1f)
+			foreach (PlayerPiece opponent in opponents)
+				if (Vector3.Distance(from + step * t, opponent.transform.position) < 4) return false;
+		return true;
+	}
+
+	public static void ChooseFormation(string formation = "4-3-2-1") {
+		Play.Do("click " + formation, "wait 0.5", "click OK", "wait 1");
 	}
 
 	/// <summary>
@@ -60,11 +75,14 @@ static class Human {
 	public static void PlayMatch(float seconds) {
 		statesSeen.Clear();
 		resultsSeen.Clear();
+		shooters.Clear();
 		for (float start = Time.time; Time.time - start < seconds && !Object.FindObjectOfType<EndGameGUI>().enabled;) {
 			statesSeen.Add(game.state);
 			resultsSeen.Add(game.shotResult);
 			bool human = game.currentPlayer.type == Player.Type.Human;
-			if (FlickoffController.showFlickOffButton) Play.Do("click " + Localization.Text("splash-flickoff"));
+			if (Object.FindObjectOfType<TeamFormationWindow>().enabled) ChooseFormation();
+			else if (Object.FindObjectOfType<GameMessageWindow>().enabled) Play.Do("click OK", "wait 1");
+			else if (FlickoffController.showFlickOffButton) Play.Do("click " + Localization.Text("splash-flickoff"));
 			else if (human && game.state == Game.State.Shooting && GameController.GetBall().rigidbody.velocity == Vector3.zero) ShootAtGoal();
 			else if (human && game.state == Game.State.Moving && Object.FindObjectOfType<PieceMovingInterface>().enabled) { MoveAPiece(); Play.Do("wait 0.1"); }
 			else Play.Do("wait 0.1");

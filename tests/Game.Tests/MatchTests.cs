@@ -19,6 +19,7 @@ public class MatchTests {
 		Assert.Equal(Game.Type.SinglePlayer, game.type);
 		Assert.Equal(Game.Difficulty.Easy, game.difficulty);
 		Assert.Equal(Player.Type.AI, game.player2.type);
+		Human.ChooseFormation();
 		Play.Showing("0:00", "0-0", Localization.Text("splash-flickoff"));
 		// The test's own setting: a match of two minutes.
 		game.endGameConditionAmount = 2;
@@ -38,13 +39,9 @@ public class MatchTests {
 		Start("Two players", "On this device");
 		Assert.Equal(Player.Type.Human, game.player1.type);
 		Assert.Equal(Player.Type.Human, game.player2.type);
-		game.endGameConditionAmount = 1;
-		HashSet<Player> shooters = new HashSet<Player>();
-		for (int i = 0; i < 2000 && !Object.FindObjectOfType<EndGameGUI>().enabled; i++) {
-			if (game.state == Game.State.Shooting) shooters.Add(game.currentPlayer);
-			Human.PlayMatch(0.1f);
-		}
-		Assert.Equal(2, shooters.Count);
+		game.endGameConditionAmount = 2;
+		Human.PlayMatch(300);
+		Assert.Equal(2, Human.shooters.Count);
 		Play.Showing("Game over");
 		Play.NoErrors();
 	}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Flickball.DataModel;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +8,9 @@ using Xunit;
 /// Drives the example's scenes with the example's own typed commands.
 /// </summary>
 static class Play {
+	static Game game { get { return GameController.currentGame; } }
+	static GameObject ball { get { return GameController.GetBall(); } }
+
 	public static void Start(int scene) {
 		Engine.Reset();
 		Scenes.Register();
@@ -18,6 +22,29 @@ static class Play {
 	public static void Menu() {
 		Start(1);
 		Do("wait 1");
+	}
+
+	/// <summary>A match that has just begun: a single-player match at Easy waits for its flick-off.</summary>
+	public static void Match(string menu = "Play", string item = "Easy") {
+		Play.Menu();
+		Play.Do("click " + menu, "wait 1", "click " + item, "wait 1");
+		if (game.mode == Game.Mode.Normal) Human.ChooseFormation();
+		ball.rigidbody.isKinematic = false;
+	}
+
+	public static void WaitFor(Game.State state) {
+		for (int i = 0; i < 300 && game.state != state; i++) Play.Do("wait 0.1");
+		Assert.Equal(state, game.state);
+	}
+
+	public static void MoveTurn(Game.ShotResult lastShot) {
+		Match();
+		game.shotResult = lastShot;
+		game.currentPlayer = game.player1;
+		game.playerPieceWithBall = GameController.GetPlayer1PlayerPieces()[8];
+		ball.transform.position = game.playerPieceWithBall.transform.position;
+		Object.FindObjectOfType<GameController>().SetupMovement();
+		Play.Do("wait 0.1");
 	}
 
 	public static void Do(params string[] commands) {

@@ -10,18 +10,6 @@ public class RuleTests {
 	static Game game { get { return GameController.currentGame; } }
 	static GameObject ball { get { return GameController.GetBall(); } }
 
-	/// <summary>A match that has just begun: a single-player match at Easy waits for its flick-off.</summary>
-	static void Match(string menu = "Play", string item = "Easy") {
-		Play.Menu();
-		Play.Do("click " + menu, "wait 1", "click " + item, "wait 1");
-		ball.rigidbody.isKinematic = false;
-	}
-
-	static void WaitFor(Game.State state) {
-		for (int i = 0; i < 300 && game.state != state; i++) Play.Do("wait 0.1");
-		Assert.Equal(state, game.state);
-	}
-
 	static Vector3 BallOnGround() {
 		return new Vector3(ball.transform.position.x, 0, ball.transform.position.z);
 	}
@@ -34,7 +22,7 @@ public class RuleTests {
 
 	[Fact]
 	public void BallGoesToTheNearestPieceOrToTheKeeperInItsGoalArea() {
-		Match();
+		Play.Match();
 		PlayerPiece opponent = GameController.GetPlayer2PlayerPieces()[4];
 		PutBall(opponent.transform.position + new Vector3(1, 0.6f, 0), null);
 		game.shotResult = Game.ShotResult.Dribble;
@@ -56,7 +44,7 @@ public class RuleTests {
 
 	[Fact]
 	public void GoalLineGivesACornerAfterTheDefendersTouchAndAGoalKickAfterTheAttackers() {
-		Match();
+		Play.Match();
 		PlayerPiece attacker = GameController.GetPlayer1PlayerPieces()[9], defender = GameController.GetPlayer2PlayerPieces()[9];
 		PutBall(Vector3.zero, defender);
 		Assert.Equal(Game.ShotResult.CornerKick, PlayingField.DetermineOutOfBoundsResult(new Vector3(58, 0.6f, -10)));
@@ -73,7 +61,7 @@ public class RuleTests {
 
 	[Fact]
 	public void RestartGoesToTheSideThatDidNotTouchTheBallLast() {
-		Match();
+		Play.Match();
 		PlayerPiece defender = GameController.GetPlayer2PlayerPieces()[9];
 		// Player one shot over the side line: the computer throws in where the ball crossed.
 		PutBall(new Vector3(10, 0.6f, 40), null);
@@ -109,19 +97,9 @@ public class RuleTests {
 		Play.NoErrors();
 	}
 
-	static void MoveTurn(Game.ShotResult lastShot) {
-		Match();
-		game.shotResult = lastShot;
-		game.currentPlayer = game.player1;
-		game.playerPieceWithBall = GameController.GetPlayer1PlayerPieces()[8];
-		PutBall(game.playerPieceWithBall.transform.position, null);
-		Object.FindObjectOfType<GameController>().SetupMovement();
-		Play.Do("wait 0.1");
-	}
-
 	[Fact]
 	public void AfterAPassOneMoveEndsTheTurnAndTheFoulPlayClockRuns() {
-		MoveTurn(Game.ShotResult.Pass);
+		Play.MoveTurn(Game.ShotResult.Pass);
 		Play.Showing("0:20", "Player 1: move");
 		PlayerPiece moved = GameController.GetPlayer1PlayerPieces()[0];
 		Vector3 before = moved.transform.position;
@@ -136,7 +114,7 @@ public class RuleTests {
 
 	[Fact]
 	public void AfterADribbleMovesGoOnUntilTheTimeRunsOut() {
-		MoveTurn(Game.ShotResult.Dribble);
+		Play.MoveTurn(Game.ShotResult.Dribble);
 		Play.Showing("Player 1: move : 5");
 		Play.NotShowing("0:20");
 		Human.MoveAPiece();
@@ -152,9 +130,9 @@ public class RuleTests {
 
 	[Fact]
 	public void ShotIsFollowedOutOfTheFieldAndReplayedWhileTheClockStands() {
-		MoveTurn(Game.ShotResult.Dribble);
+		Play.MoveTurn(Game.ShotResult.Dribble);
 		// Both sides move; then player one shoots toward the side line.
-		WaitFor(Game.State.Shooting);
+		Play.WaitFor(Game.State.Shooting);
 		GameClock.Resume();
 		Engine.Press(512, 384);
 		Engine.Frame();
@@ -162,7 +140,7 @@ public class RuleTests {
 		Engine.Frame();
 		Assert.Equal(0.5f, ShootingInterface.power, 2);
 		Play.Do("release 762 384");
-		WaitFor(Game.State.ReplayingShot);
+		Play.WaitFor(Game.State.ReplayingShot);
 		Assert.Equal(Game.ShotResult.ThrowIn, game.shotResult);
 		float clock = game.time;
 		Play.Do("wait 0.2");
@@ -186,7 +164,7 @@ public class RuleTests {
 
 	[Fact]
 	public void ShootOutEndsAfterItsRoundsOrWhenTheLeadCannotBeCaught() {
-		Match("Penalty shoot-out", "Two players");
+		Play.Match("Penalty shoot-out", "Two players");
 		EndGameGUI end = Object.FindObjectOfType<EndGameGUI>();
 		ShootOut(3, 2, 0);
 		Assert.Equal(4, game.round);
@@ -200,7 +178,7 @@ public class RuleTests {
 		Play.Do("wait 1");
 		Play.Showing("Game over", "3-0", "Player 1 wins!");
 
-		Match("Penalty shoot-out", "Two players");
+		Play.Match("Penalty shoot-out", "Two players");
 		ShootOut(6, 3, 4);
 		Play.Do("wait 1");
 		Play.Showing("Game over", "Player 2 wins!");
