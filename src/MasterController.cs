@@ -46,6 +46,12 @@ public class MasterController : MonoBehaviour {
 
 	private void Awake() {
 		_instance = this;
+		Store.AppStore.purchaseSucceeded -= PurchaseSucceeded;
+		Store.AppStore.purchaseSucceeded += PurchaseSucceeded;
+		Store.AppStore.purchaseFailed -= PurchaseFailed;
+		Store.AppStore.purchaseFailed += PurchaseFailed;
+		Store.AppStore.restoreFinished -= RestoreFinished;
+		Store.AppStore.restoreFinished += RestoreFinished;
 		// GameController.Start spawns the pieces from the current game, so there is one from the
 		// start, even though no match is played until the menu starts one.
 		GameController.currentGame = NewGame(Game.Type.SinglePlayer, Game.Difficulty.Normal, Game.Mode.Normal);
@@ -249,12 +255,89 @@ public class MasterController : MonoBehaviour {
 	public static void ShowSelectJerseyTournamentWindow() { throw Later("issue 6: tournament"); }
 	public static void StartNextTournmentMatch(JerseyPurchase jerseyPurchase) { throw Later("issue 6: tournament"); }
 	public static void FinishTournamentMatch() { throw Later("issue 6: tournament"); }
-	public static void ShowPrePurchase() { throw Later("issue 8: purchase"); }
-	public static void ShowPurchase() { throw Later("issue 8: purchase"); }
-	public static void Purchase(string productId) { throw Later("issue 8: purchase"); }
-	public static void RestoreCompletedTransActions() { throw Later("issue 8: purchase"); }
-	public static void ShowJerseyMenu(TeamSelectState teamSelectState) { throw Later("issue 8: jerseys"); }
-	public static void ShowTeamMenu(TeamJersey team, TeamSelectState teamSelectState, SelectedPlayer selectedPlayer) { throw Later("issue 8: jerseys"); }
-	public static void GoBackFromTeamSelect(TeamSelectState teamSelectState) { throw Later("issue 8: jerseys"); }
-	public static void SetPlayerColors() { throw Later("issue 8: jerseys"); }
+	public static void ShowPrePurchase() {
+		_instance.mainMenu.Hide();
+		_instance.prePurchaseWindow.Show();
+	}
+
+	public static void ShowPurchase() {
+		_instance.purchaseWindow.Show();
+	}
+
+	/// <summary>
+	/// The store answers through its callbacks.
+	/// </summary>
+	public static void Purchase(string productId) {
+		Store.AppStore.RequestPurchase(productId);
+	}
+
+	public static void RestoreCompletedTransActions() {
+		Store.AppStore.RestoreCompletedTransactions();
+	}
+
+	private static void PurchaseSucceeded(string productId) {
+		_instance.StartCoroutine(_instance.RebuildMenus());
+	}
+
+	/// <summary>
+	/// Bought: the menus are built again for the full version, once the store's other listeners,
+	/// PurchaseInfoNew among them, have its answer.
+	/// </summary>
+	private System.Collections.IEnumerator RebuildMenus() {
+		yield return null;
+		foreach (Menu menu in new Menu[] { mainMenu, inGameMenu }) {
+			Destroy(menu.rootButton.gameObject);
+			menu.GetComponent<MenuBuilder>().BuildMenu();
+		}
+		MainMenu();
+	}
+
+	private static void PurchaseFailed(string productId, string error) {
+		Debug.Log("Purchase of " + productId + " failed: " + error);
+		MainMenu();
+	}
+
+	private static void RestoreFinished(string[] productIds) {
+		if (productIds.Length > 0) {
+			PurchaseSucceeded(productIds[0]);
+		}
+		else {
+			Debug.Log("No purchases to restore");
+			MainMenu();
+		}
+	}
+
+	public static void ShowJerseyMenu(TeamSelectState teamSelectState) {
+		_instance.mainMenu.Hide();
+		_instance.swipePurchaseWindow.Show(teamSelectState);
+	}
+
+	public static void ShowTeamMenu(TeamJersey team, TeamSelectState teamSelectState, SelectedPlayer selectedPlayer) {
+		_instance.purchaseJerseyWindow.Show(teamSelectState, _instance.teamJerseyContainers.Find(c => c.teamEnum == team), selectedPlayer);
+	}
+
+	/// <summary>
+	/// Leaving the jerseys, the piece that showed them stops turning.
+	/// </summary>
+	public static void GoBackFromTeamSelect(TeamSelectState teamSelectState) {
+		GameController.SetAnimatedPlayerPieceRotate(false);
+	}
+
+	/// <summary>
+	/// The pieces take the jerseys now chosen.
+	/// </summary>
+	public static void SetPlayerColors() {
+		GameController.ChangePlayerPiecesToPurchaseInfo();
+	}
+
+	/// <summary>
+	/// The material of a team's home or away jersey; null for a side's own colours.
+	/// </summary>
+	public static Material GetJersey(TeamJersey team, TeamState teamState) {
+		TeamJerseyContainer container = _instance.teamJerseyContainers.Find(c => c.teamEnum == team);
+		if (container == null) {
+			return null;
+		}
+		return (teamState == TeamState.Home) ? container.homeJersey : container.awayJersey;
+	}
 }

@@ -14,6 +14,22 @@ public class PlayerPiece : MonoBehaviour {
 	public Renderer selectionMarker;
 	public Renderer highlightMarker;
 
+	/// <summary>
+	/// The piece wears its team's jersey, or its side's own colour.
+	/// </summary>
+	private void Update() {
+		Material jersey = MasterController.GetJersey(teamColour, teamState);
+		if (jersey != null) {
+			renderer.material = jersey;
+		}
+		else if (player != null && player == GameController.currentGame.player1) {
+			GameController.SetPlayer1Material(renderer);
+		}
+		else if (player != null) {
+			GameController.SetPlayer2Material(renderer);
+		}
+	}
+
 	public void Select() {
 		selectionMarker.enabled = true;
 	}

@@ -1,12 +1,25 @@
+using Store;
+
 /// <summary>
-/// What the player owns and has chosen: the full version, and the jerseys of player one and two.
+/// What the player owns and has chosen: the full version, which only the store's answer gives,
+/// the jerseys of player one and two, and the team that starts a tournament.
 /// </summary>
 public static class PurchaseInfoNew {
+	private static bool _fullVersion;
 	private static JerseyPurchase _playerOneJersey = new JerseyPurchase(TeamJersey.None, TeamState.Home);
 	private static JerseyPurchase _playerTwoJersey = new JerseyPurchase(TeamJersey.None, TeamState.Home);
+	private static JerseyPurchase _startingTeam;
+
+	/// <summary>
+	/// The store reports the full version bought, or found again by a restore.
+	/// </summary>
+	static PurchaseInfoNew() {
+		AppStore.purchaseSucceeded += productId => _fullVersion = true;
+		AppStore.restoreFinished += productIds => _fullVersion |= productIds.Length > 0;
+	}
 
 	public static bool isFullVersion {
-		get { return false; }
+		get { return _fullVersion; }
 	}
 
 	public static JerseyPurchase getPlayerOneTeamJersey {
@@ -17,6 +30,13 @@ public static class PurchaseInfoNew {
 		get { return _playerTwoJersey; }
 	}
 
+	/// <summary>
+	/// The team the player chose to start the tournament with.
+	/// </summary>
+	public static JerseyPurchase startingTeam {
+		get { return _startingTeam; }
+	}
+
 	public static void SetPlayerOneJersey(JerseyPurchase jerseyPurchase) {
 		_playerOneJersey = jerseyPurchase;
 	}
@@ -25,11 +45,14 @@ public static class PurchaseInfoNew {
 		_playerTwoJersey = jerseyPurchase;
 	}
 
+	/// <summary>
+	/// Every team's jerseys come with the full version.
+	/// </summary>
 	public static bool HasPurchasedTeam(JerseyPurchase jerseyPurchase) {
-		throw new System.NotImplementedException("issue 8: purchases");
+		return _fullVersion;
 	}
 
 	public static void SelectStartingTeam(JerseyPurchase jerseyPurchase) {
-		throw new System.NotImplementedException("issue 6: tournament");
+		_startingTeam = jerseyPurchase;
 	}
 }

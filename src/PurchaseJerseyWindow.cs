@@ -64,10 +64,9 @@ public class PurchaseJerseyWindow : MonoBehaviour {
     protected TeamState selectedTeamState {  get { return _index == 0 ? TeamState.Home : TeamState.Away ; }}
 
     /// <summary>
-    /// Only one page is laid out and dotted, and EndDrag clamps the index to this, so with the
-    /// value 1 the away page is never reachable by swiping.
+    /// Pages laid out and dotted: home and away. EndDrag clamps the index to them.
     /// </summary>
-    private int _maxShirts = 1;
+    private int _maxShirts = 2;
 
     private SelectedPlayer _selectedPlayer;
 

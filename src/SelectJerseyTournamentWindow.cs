@@ -54,10 +54,9 @@ public class SelectJerseyTournamentWindow : MonoBehaviour
     private Vector2 _size;
 
     /// <summary>
-    /// Only one shirt page is laid out and dotted, so _index is clamped to 0 in EndDrag and the
-    /// selection stays home.
+    /// Shirt pages laid out and dotted: home and away. EndDrag clamps _index to them.
     /// </summary>
-    private int _maxShirts = 1;
+    private int _maxShirts = 2;
 
     private Vector3 _lastPosition;
     private Vector3 _deltaDrag;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Flickball.DataModel;
 using UnityEngine;
@@ -11,7 +12,14 @@ static class Play {
 	static Game game { get { return GameController.currentGame; } }
 	static GameObject ball { get { return GameController.GetBall(); } }
 
+	/// <summary>
+	/// Each test starts from a trial build that has chosen no jerseys.
+	/// </summary>
 	public static void Start(int scene) {
+		Store.AppStore.AnswerUnpaidForTest();
+		typeof(PurchaseInfoNew).GetField("_fullVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		PurchaseInfoNew.SetPlayerOneJersey(new JerseyPurchase(TeamJersey.None, TeamState.Home));
+		PurchaseInfoNew.SetPlayerTwoJersey(new JerseyPurchase(TeamJersey.None, TeamState.Home));
 		Engine.Reset();
 		Scenes.Register();
 		Engine.LoadScene(scene);
