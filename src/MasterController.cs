@@ -116,10 +116,6 @@ public class MasterController : MonoBehaviour {
 		GameController.currentGame.state = Game.State.Pause;
 	}
 
-	private static System.Exception Later(string issue) {
-		return new System.NotImplementedException(issue);
-	}
-
 	public static void CreateGame(Game.Type type) {
 		CreateGame(type, Game.Difficulty.Normal, MatchType.NormalMatch);
 	}
@@ -170,6 +166,10 @@ public class MasterController : MonoBehaviour {
 			yield return null;
 		}
 		if (_choosingFormation.Count == 0) {
+			// The ball is made in Setup; a tournament match may start at its flick-off.
+			if (GameController.GetBall() == null) {
+				GameController.SetupGame();
+			}
 			GameController.Activate();
 		}
 		else {
@@ -245,16 +245,75 @@ public class MasterController : MonoBehaviour {
 	public static void ContinueAfterFoulWindow() {
 		GameController.SetStateToAfterFoul();
 	}
-	public static void StartNewTournament() { throw Later("issue 6: tournament"); }
-	public static void ContinueTournament() { throw Later("issue 6: tournament"); }
-	public static void ShowStartSelectTeam() { throw Later("issue 6: tournament"); }
-	public static void ShowConfirmSelectTeam(JerseyPurchase jerseyPurchase) { throw Later("issue 6: tournament"); }
-	public static void SelectStartingTeam() { throw Later("issue 6: tournament"); }
-	public static void GoToNextTournamentMatch() { throw Later("issue 6: tournament"); }
-	public static void ShowTournamentFinishWindow() { throw Later("issue 6: tournament"); }
-	public static void ShowSelectJerseyTournamentWindow() { throw Later("issue 6: tournament"); }
-	public static void StartNextTournmentMatch(JerseyPurchase jerseyPurchase) { throw Later("issue 6: tournament"); }
-	public static void FinishTournamentMatch() { throw Later("issue 6: tournament"); }
+	public static void StartNewTournament() {
+		_instance.logo.Hide();
+		_instance.mainMenu.Hide();
+		_instance.startInfoWindow.Show();
+	}
+
+	/// <summary>
+	/// Back to the standings of the tournament in progress, or a new one when there is none.
+	/// </summary>
+	public static void ContinueTournament() {
+		if (TournamentInfo._teams.Count == 0) {
+			StartNewTournament();
+			return;
+		}
+		_instance.logo.Hide();
+		_instance.mainMenu.Hide();
+		_instance.tournamentWindow.Show();
+	}
+
+	public static void ShowStartSelectTeam() {
+		_instance.selectSwipeStartingTeam.Show();
+	}
+
+	public static void ShowConfirmSelectTeam(JerseyPurchase jerseyPurchase) {
+		_instance.confirmTeamSelectWindow.Show(jerseyPurchase);
+	}
+
+	/// <summary>
+	/// The chosen team and the other seven start a tournament; its standings come up.
+	/// </summary>
+	public static void SelectStartingTeam() {
+		TournamentInfo.StartNew(PurchaseInfoNew.startingTeam.teamJersey, _instance.teamJerseyContainers.ConvertAll(c => c.teamEnum).ToArray());
+		_instance.tournamentWindow.Show();
+	}
+
+	public static void GoToNextTournamentMatch() {
+		_instance.tournamentMatchWindow.Show(TournamentMatchState.BeforeMatch);
+	}
+
+	public static void ShowTournamentFinishWindow() {
+		_instance.tournamentFinishWindow.Show();
+	}
+
+	public static void ShowSelectJerseyTournamentWindow() {
+		TournamentMatch match = TournamentInfo.GetPlayerMatch();
+		TeamJersey team = PurchaseInfoNew.startingTeam.teamJersey;
+		TeamJersey opponent = (match.homeTeam == team) ? match.awayTeam : match.homeTeam;
+		_instance.selectJerseyTournamentWindow.Show(_instance.teamJerseyContainers.Find(c => c.teamEnum == team), _instance.teamJerseyContainers.Find(c => c.teamEnum == opponent));
+	}
+
+	/// <summary>
+	/// The player's match of the round, against the computer in the opponent's jersey.
+	/// </summary>
+	public static void StartNextTournmentMatch(JerseyPurchase jerseyPurchase) {
+		TournamentMatch match = TournamentInfo.GetPlayerMatch();
+		TeamJersey opponent = (match.homeTeam == jerseyPurchase.teamJersey) ? match.awayTeam : match.homeTeam;
+		PurchaseInfoNew.SetPlayerTwoJersey(new JerseyPurchase(opponent, TournamentInfo.GetOpponentState()));
+		CreateGame(Game.Type.SinglePlayer, Game.Difficulty.Normal, MatchType.TournamentMatch);
+	}
+
+	/// <summary>
+	/// The player's result and the round's other matches go into the standings; the round's
+	/// results come up.
+	/// </summary>
+	public static void FinishTournamentMatch() {
+		_instance.inGameGUI.enabled = false;
+		TournamentInfo.FinishRound(GameController.currentGame.player1Score, GameController.currentGame.player2Score);
+		_instance.tournamentMatchWindow.Show(TournamentMatchState.AfterMatch);
+	}
 	public static void ShowPrePurchase() {
 		_instance.mainMenu.Hide();
 		_instance.prePurchaseWindow.Show();

@@ -169,6 +169,7 @@ namespace UnityEngine
 		public static void EndScrollView() => _frames.Pop();
 
 		internal static (MonoBehaviour, int) NextScrollKey() => (_owner, _scrollIndex++);
+		internal static MonoBehaviour owner => _owner;
 
 		/// <summary>A scroll view keeps its position within its content, as far as the last frame measured it.</summary>
 		internal static Vector2 ClampScroll((MonoBehaviour, int) key, Vector2 scroll)
@@ -200,7 +201,10 @@ namespace UnityEngine
 		internal float value;
 	}
 
-	/// <summary>Automatic layout, plainly: areas, scroll views and groups stack their elements along one axis.</summary>
+	/// <summary>
+	/// Automatic layout, plainly: areas, scroll views and groups stack their elements along one
+	/// axis. A scroll view fills the room its group's other elements left in the last frame.
+	/// </summary>
 	public static class GUILayout
 	{
 		internal const float LineHeight = 20, CharWidth = 8;
@@ -214,11 +218,42 @@ namespace UnityEngine
 			public bool area;
 			public (MonoBehaviour, int)? scrollKey;
 			public Vector2 viewSize;
+			public (MonoBehaviour, int) key;
+			public float fixedAlong;
+			public int expanders;
 		}
 
 		static readonly Stack<Group> _groups = new Stack<Group>();
+		static readonly Dictionary<(MonoBehaviour, int), (float fixedAlong, int expanders)> _measured = new Dictionary<(MonoBehaviour, int), (float, int)>();
+		static int _sequence;
 
-		internal static void Clear() => _groups.Clear();
+		internal static void Clear()
+		{
+			_groups.Clear();
+			_sequence = 0;
+		}
+
+		static Group Push(Group g)
+		{
+			g.key = (GUI.owner, _sequence++);
+			_groups.Push(g);
+			return g;
+		}
+
+		static Group Pop()
+		{
+			Group g = _groups.Pop();
+			_measured[g.key] = (g.fixedAlong, g.expanders);
+			return g;
+		}
+
+		/// <summary>The room along the group's axis for one expanding element.</summary>
+		static float Share(Group g)
+		{
+			if (_measured.TryGetValue(g.key, out (float fixedAlong, int expanders) m) && m.expanders > 0)
+				return Math.Max(0, ((g.horizontal ? g.width : g.height) - m.fixedAlong) / m.expanders);
+			return Available(g, g.horizontal);
+		}
 
 		static float? Option(GUILayoutOption[] options, GUILayoutOption.Kind kind)
 		{
@@ -238,10 +273,12 @@ namespace UnityEngine
 			return g.horizontal ? g.height : Math.Max(0, g.height - g.cursor);
 		}
 
-		static void Advance(Group g, Vector2 size)
+		static void Advance(Group g, Vector2 size, bool expanding = false)
 		{
 			if (g.horizontal) { g.cursor += size.x; g.cross = Math.Max(g.cross, size.y); }
 			else { g.cursor += size.y; g.cross = Math.Max(g.cross, size.x); }
+			if (expanding) g.expanders++;
+			else g.fixedAlong += g.horizontal ? size.x : size.y;
 		}
 
 		internal static Rect Next(float naturalWidth, float naturalHeight, GUILayoutOption[] options)
@@ -285,33 +322,33 @@ namespace UnityEngine
 		public static void BeginArea(Rect screenRect)
 		{
 			GUI.Push(screenRect, Vector2.zero, null);
-			_groups.Push(new Group { width = screenRect.width, height = screenRect.height, area = true });
+			Push(new Group { width = screenRect.width, height = screenRect.height, area = true });
 		}
 
 		public static void EndArea()
 		{
-			while (_groups.Count > 0 && !_groups.Pop().area) { }
+			while (_groups.Count > 0 && !Pop().area) { }
 			GUI.EndGroup();
 		}
 
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
 		{
 			Group g = Current;
-			float width = Option(options, GUILayoutOption.Kind.Width) ?? (g == null ? Screen.width : Available(g, true));
-			float height = Option(options, GUILayoutOption.Kind.Height) ?? (g == null ? Screen.height : Available(g, false));
+			float width = Option(options, GUILayoutOption.Kind.Width) ?? (g == null ? Screen.width : g.horizontal ? Share(g) : Available(g, true));
+			float height = Option(options, GUILayoutOption.Kind.Height) ?? (g == null ? Screen.height : g.horizontal ? Available(g, false) : Share(g));
 			Vector2 at = g == null ? Vector2.zero : Cursor(g);
-			if (g != null) Advance(g, new Vector2(width, height));
+			if (g != null) Advance(g, new Vector2(width, height), true);
 			(MonoBehaviour, int) key = GUI.NextScrollKey();
 			scrollPosition = GUI.ClampScroll(key, scrollPosition);
 			GUI.Push(new Rect(at.x, at.y, width, height), scrollPosition, key);
-			_groups.Push(new Group { width = width, height = float.MaxValue, area = true, scrollKey = key, viewSize = new Vector2(width, height) });
+			Push(new Group { width = width, height = float.MaxValue, area = true, scrollKey = key, viewSize = new Vector2(width, height) });
 			return scrollPosition;
 		}
 
 		public static void EndScrollView()
 		{
-			Group g = _groups.Pop();
-			while (!g.area) g = _groups.Pop();
+			Group g = Pop();
+			while (!g.area) g = Pop();
 			GUI.SetContentSize(g.scrollKey.Value, g.viewSize, new Vector2(g.horizontal ? g.cursor : g.cross, g.horizontal ? g.cross : g.cursor));
 			GUI.EndScrollView();
 		}
@@ -325,7 +362,7 @@ namespace UnityEngine
 		{
 			Group parent = Current;
 			float? w = Option(options, GUILayoutOption.Kind.Width), h = Option(options, GUILayoutOption.Kind.Height);
-			_groups.Push(new Group
+			Push(new Group
 			{
 				horizontal = horizontal,
 				origin = parent == null ? Vector2.zero : Cursor(parent),
@@ -338,7 +375,7 @@ namespace UnityEngine
 
 		static void End()
 		{
-			Group g = _groups.Pop();
+			Group g = Pop();
 			Vector2 size = new Vector2(g.fixedWidth ?? (g.horizontal ? g.cursor : g.cross), g.fixedHeight ?? (g.horizontal ? g.cross : g.cursor));
 			if (Current != null) Advance(Current, size);
 		}
