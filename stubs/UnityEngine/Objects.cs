@@ -130,6 +130,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
+			if (!isPrefab) Engine.Track(c);
 			if (c is MonoBehaviour mb) Engine.Added(mb);
 			return c;
 		}

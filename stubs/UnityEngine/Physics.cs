@@ -79,14 +79,10 @@ namespace UnityEngine
 		{
 			List<Collider> colliders = new List<Collider>();
 			List<Rigidbody> bodies = new List<Rigidbody>();
-			foreach (GameObject go in Engine.objects)
+			foreach (Component c in Engine.live)
 			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.components)
-				{
-					if (c is Rigidbody rb && !rb.destroyed) bodies.Add(rb);
-					else if (c is Collider col && col.enabled && !col.destroyed) colliders.Add(col);
-				}
+				if (c is Rigidbody rb && rb.gameObject.activeInHierarchy) bodies.Add(rb);
+				else if (c is Collider col && col.enabled && col.gameObject.activeInHierarchy) colliders.Add(col);
 			}
 			foreach (Rigidbody body in bodies)
 				if (!body.isKinematic) Move(body, dt);
@@ -148,18 +144,17 @@ namespace UnityEngine
 		{
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
+			Bounds[] bounds = colliders.ConvertAll(c => c.bounds).ToArray();
+			Rigidbody[] attached = colliders.ConvertAll(c => c.attachedRigidbody).ToArray();
 			for (int i = 0; i < colliders.Count; i++)
 			{
-				Collider a = colliders[i];
-				Rigidbody ra = a.attachedRigidbody;
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
-					Collider b = colliders[j];
-					Rigidbody rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
-					if (!a.bounds.Intersects(b.bounds)) continue;
-					now.Add((a, b));
-					if (!contacts.Contains((a, b))) entered.Add((a, b));
+					if ((attached[i] == null && attached[j] == null) || (attached[i] != null && attached[i] == attached[j])) continue;
+					if (!bounds[i].Intersects(bounds[j])) continue;
+					(Collider, Collider) pair = (colliders[i], colliders[j]);
+					now.Add(pair);
+					if (!contacts.Contains(pair)) entered.Add(pair);
 				}
 			}
 			contacts.Clear();
