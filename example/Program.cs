@@ -91,6 +91,14 @@ public static class Program {
 			Print("piece", piece.player.name + (piece.isGoalKeeper ? " keeper" : "") + state, piece.transform.position);
 		}
 		if (GameController.GetBall() != null) Print("ball", "", GameController.GetBall().transform.position);
+		foreach (BannerController banners in UnityEngine.Object.FindObjectsOfType<BannerController>())
+			foreach (Transform side in banners.transform)
+				for (int i = 0; i < side.childCount; i++) {
+					Texture texture = side.GetChild(i).FindChild("Plane").renderer.sharedMaterial.mainTexture;
+					if (texture != null) Console.WriteLine("board \"" + side.name + " " + i + "\" shows \"" + texture.name + "\"");
+				}
+		int crowd = UnityEngine.Object.FindObjectsOfType<MeshRenderer>().FindAll(r => r.transform.parent != null && r.transform.parent.name == "Spectator(Clone)").Count;
+		if (crowd > 0) Console.WriteLine("crowd of " + crowd + " seated");
 	}
 
 	static void Print(string kind, string text, Vector3 position) {

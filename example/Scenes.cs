@@ -172,18 +172,24 @@ public static class Scenes {
 		// The debug overlay stays switched off, as it is in the game's scene.
 		Add<TestGUI>("TestGUI", "enabled", false, "ball", playing.transform, "delay", 1f, "shootingInterface", shooting, "whitePixel", white, "textStyle", new GUIStyle());
 
+		// Four boards on each side of the field, beyond its lines.
 		GameObject stadium = new GameObject("Banners");
-		foreach (string side in new[] { "Top", "Bottom", "Left", "Right" }) {
-			GameObject boards = Child(stadium, side, Vector3.zero);
-			for (int i = 0; i < 4; i++)
-				Renderer(Child(Child(boards, "Board" + i, Vector3.zero), "Plane", Vector3.zero), "Banner");
+		string[] sides = { "Top", "Bottom", "Left", "Right" };
+		for (int s = 0; s < 4; s++) {
+			GameObject boards = Child(stadium, sides[s], Vector3.zero);
+			for (int i = 0; i < 4; i++) {
+				float along = (i - 1.5f) * (s < 2 ? 25 : 15);
+				Vector3 at = s < 2 ? new Vector3(along, 0, s == 0 ? 40 : -40) : new Vector3(s == 2 ? -60 : 60, 0, along);
+				Renderer(Child(Child(boards, "Board" + i, at), "Plane", Vector3.zero), "Banner");
+			}
 		}
-		Set(stadium.AddComponent<BannerController>(), "bannerXmlLocation", "", "seconsBetweenLoads", 60);
+		// The banner list ships with the example, beside the program.
+		Set(stadium.AddComponent<BannerController>(), "bannerXmlLocation", "Banners/banners.xml", "seconsBetweenLoads", 30);
 		GameObject spectatorPrefab = Engine.Prefab("Spectator");
 		Renderer(Child(spectatorPrefab, "Body", Vector3.zero), "Spectator");
 		List<Material> crowd = new List<Material> { new Material("CrowdRed"), new Material("CrowdBlue"), new Material("CrowdYellow") };
 		Add<AudienceController>("Audience", "spectatorPrefab", spectatorPrefab, "spectatorsInScene", new GameObject("Spectators"),
-			"spectatorMaterials", crowd, "numberOfSpectators", 300);
+			"spectatorMaterials", crowd, "numberOfSpectators", 200);
 
 		Set(Add<InGameGUI>("InGameGUI"), "whitePixel", white, "fontColor", Color.white, "fontShadowColor", Color.black, "fontShadowOffset", 2f,
 			"timeScoreFont", font, "timeScoreBackgroundColor", new Color(0, 0, 0, 0.5f), "splashFont", font, "splashBackgroundColor", new Color(0, 0, 0, 0.5f),

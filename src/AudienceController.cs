@@ -32,6 +32,8 @@ public class AudienceController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		spectatorsInScene.SetActive(true);
+		GenerateEmptySeats();
+		SpawnSpectators();
 	}
 
     /// <summary>

@@ -72,9 +72,13 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A download that is done when it is made: a local file (a path or file://), or a loopback http URL.</summary>
+	/// <summary>
+	/// A download that is done when it is made: a local file (file://, or a path, which may be
+	/// relative to the program's folder), or a loopback http URL.
+	/// </summary>
 	public class WWW
 	{
+		public string url { get; }
 		public string text { get; }
 		public byte[] bytes { get; }
 		public string error { get; }
@@ -82,6 +86,7 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
+			this.url = url;
 			try
 			{
 				bytes = Fetch(url);
@@ -104,11 +109,11 @@ namespace UnityEngine
 					return client.GetByteArrayAsync(uri).GetAwaiter().GetResult();
 			}
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) url = new Uri(url).LocalPath;
-			return File.ReadAllBytes(url);
+			return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, url));
 		}
 
-		/// <summary>The image, when the download is a PNG file; null otherwise.</summary>
-		public Texture2D texture => bytes == null ? null : ReadTexture(bytes, "");
+		/// <summary>The image, named as its file, when the download is a PNG file; null otherwise.</summary>
+		public Texture2D texture => bytes == null ? null : ReadTexture(bytes, Path.GetFileName(url));
 
 		internal static Texture2D ReadTexture(byte[] data, string name)
 		{

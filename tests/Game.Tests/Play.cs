@@ -52,6 +52,8 @@ static class Play {
 		game.playerPieceWithBall = GameController.GetPlayer1PlayerPieces()[8];
 		ball.transform.position = game.playerPieceWithBall.transform.position;
 		Object.FindObjectOfType<GameController>().SetupMovement();
+		// The flick-off waiting for its tap is over.
+		FlickoffController.ResetFlickOffController();
 		Play.Do("wait 0.1");
 	}
 

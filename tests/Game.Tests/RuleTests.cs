@@ -146,7 +146,7 @@ public class RuleTests {
 		Play.Do("wait 0.2");
 		Assert.Equal(clock, game.time);
 		Assert.True(game.shotToReplay.positions.Count > 10);
-		Play.Do("wait 2");
+		while (game.state == Game.State.ReplayingShot) Play.Do("wait 0.1");
 		Assert.Same(game.player2, game.currentPlayer);
 		Assert.Contains(game.state, new[] { Game.State.ThrowInSetup, Game.State.MovingPlayerWithBall });
 		Play.NoErrors();
