@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
 using Flickball.DataModel;
 
 /// <summary>
@@ -31,7 +33,7 @@ public class MasterController : MonoBehaviour {
 	public TournamentMatchWindow tournamentMatchWindow;
 	public TournamentFinishWindow tournamentFinishWindow;
 	public SelectJerseyTournamentWindow selectJerseyTournamentWindow;
-	public System.Collections.Generic.List<TeamJerseyContainer> teamJerseyContainers;
+	public List<TeamJerseyContainer> teamJerseyContainers;
 
 	/// <summary>
 	/// A normal match runs this many minutes on the clock; a shoot-out this many rounds.
@@ -42,7 +44,7 @@ public class MasterController : MonoBehaviour {
 
 	private static MasterController _instance;
 	private MatchType _matchType;
-	private System.Collections.Generic.Queue<Player> _choosingFormation = new System.Collections.Generic.Queue<Player>();
+	private Queue<Player> _choosingFormation = new Queue<Player>();
 
 	private void Awake() {
 		_instance = this;
@@ -161,7 +163,7 @@ public class MasterController : MonoBehaviour {
 	/// The window asks the next side for its formation once it has faded from the last; play
 	/// starts when no side is left.
 	/// </summary>
-	private System.Collections.IEnumerator ChooseNextFormation() {
+	private IEnumerator ChooseNextFormation() {
 		while (teamFormationWindow.enabled) {
 			yield return null;
 		}
@@ -230,6 +232,7 @@ public class MasterController : MonoBehaviour {
 		_instance.mainMenu.Hide();
 		_instance.aboutWindow.Show();
 	}
+
 	/// <summary>
 	/// This side hosts the game and plays player one.
 	/// </summary>
@@ -245,6 +248,7 @@ public class MasterController : MonoBehaviour {
 	public static void ContinueAfterFoulWindow() {
 		GameController.SetStateToAfterFoul();
 	}
+
 	public static void StartNewTournament() {
 		_instance.logo.Hide();
 		_instance.mainMenu.Hide();
@@ -289,19 +293,14 @@ public class MasterController : MonoBehaviour {
 	}
 
 	public static void ShowSelectJerseyTournamentWindow() {
-		TournamentMatch match = TournamentInfo.GetPlayerMatch();
-		TeamJersey team = PurchaseInfoNew.startingTeam.teamJersey;
-		TeamJersey opponent = (match.homeTeam == team) ? match.awayTeam : match.homeTeam;
-		_instance.selectJerseyTournamentWindow.Show(_instance.teamJerseyContainers.Find(c => c.teamEnum == team), _instance.teamJerseyContainers.Find(c => c.teamEnum == opponent));
+		_instance.selectJerseyTournamentWindow.Show(Container(PurchaseInfoNew.startingTeam.teamJersey), Container(TournamentInfo.GetOpponent()));
 	}
 
 	/// <summary>
 	/// The player's match of the round, against the computer in the opponent's jersey.
 	/// </summary>
 	public static void StartNextTournmentMatch(JerseyPurchase jerseyPurchase) {
-		TournamentMatch match = TournamentInfo.GetPlayerMatch();
-		TeamJersey opponent = (match.homeTeam == jerseyPurchase.teamJersey) ? match.awayTeam : match.homeTeam;
-		PurchaseInfoNew.SetPlayerTwoJersey(new JerseyPurchase(opponent, TournamentInfo.GetOpponentState()));
+		PurchaseInfoNew.SetPlayerTwoJersey(new JerseyPurchase(TournamentInfo.GetOpponent(), TournamentInfo.GetOpponentState()));
 		CreateGame(Game.Type.SinglePlayer, Game.Difficulty.Normal, MatchType.TournamentMatch);
 	}
 
@@ -314,6 +313,7 @@ public class MasterController : MonoBehaviour {
 		TournamentInfo.FinishRound(GameController.currentGame.player1Score, GameController.currentGame.player2Score);
 		_instance.tournamentMatchWindow.Show(TournamentMatchState.AfterMatch);
 	}
+
 	public static void ShowPrePurchase() {
 		_instance.mainMenu.Hide();
 		_instance.prePurchaseWindow.Show();
@@ -342,7 +342,7 @@ public class MasterController : MonoBehaviour {
 	/// Bought: the menus are built again for the full version, once the store's other listeners,
 	/// PurchaseInfoNew among them, have its answer.
 	/// </summary>
-	private System.Collections.IEnumerator RebuildMenus() {
+	private IEnumerator RebuildMenus() {
 		yield return null;
 		foreach (Menu menu in new Menu[] { mainMenu, inGameMenu }) {
 			Destroy(menu.rootButton.gameObject);
@@ -372,7 +372,7 @@ public class MasterController : MonoBehaviour {
 	}
 
 	public static void ShowTeamMenu(TeamJersey team, TeamSelectState teamSelectState, SelectedPlayer selectedPlayer) {
-		_instance.purchaseJerseyWindow.Show(teamSelectState, _instance.teamJerseyContainers.Find(c => c.teamEnum == team), selectedPlayer);
+		_instance.purchaseJerseyWindow.Show(teamSelectState, Container(team), selectedPlayer);
 	}
 
 	/// <summary>
@@ -389,11 +389,15 @@ public class MasterController : MonoBehaviour {
 		GameController.ChangePlayerPiecesToPurchaseInfo();
 	}
 
+	private static TeamJerseyContainer Container(TeamJersey team) {
+		return _instance.teamJerseyContainers.Find(c => c.teamEnum == team);
+	}
+
 	/// <summary>
 	/// The material of a team's home or away jersey; null for a side's own colours.
 	/// </summary>
 	public static Material GetJersey(TeamJersey team, TeamState teamState) {
-		TeamJerseyContainer container = _instance.teamJerseyContainers.Find(c => c.teamEnum == team);
+		TeamJerseyContainer container = Container(team);
 		if (container == null) {
 			return null;
 		}

@@ -78,10 +78,18 @@ public static class TournamentInfo {
 	}
 
 	/// <summary>
+	/// The player's next opponent.
+	/// </summary>
+	public static TeamJersey GetOpponent() {
+		TournamentMatch match = GetPlayerMatch();
+		return (match.homeTeam == GetPlayerTeam().team) ? match.awayTeam : match.homeTeam;
+	}
+
+	/// <summary>
 	/// Whether the player's next opponent plays at home or away.
 	/// </summary>
 	public static TeamState GetOpponentState() {
-		return (GetPlayerMatch().homeTeam == GetPlayerTeam().team) ? TeamState.Away : TeamState.Home;
+		return (GetPlayerMatch().homeTeam == GetOpponent()) ? TeamState.Home : TeamState.Away;
 	}
 
 	/// <summary>
