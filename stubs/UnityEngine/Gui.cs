@@ -73,7 +73,6 @@ namespace UnityEngine
 		public string text;
 		public Rect rect;
 		public float alpha;
-		public MonoBehaviour owner;
 		public override string ToString() => string.Format("{0} \"{1}\" [{2:F0}, {3:F0}, {4:F0}, {5:F0}]", kind, text, rect.x, rect.y, rect.width, rect.height);
 	}
 
@@ -130,15 +129,18 @@ namespace UnityEngine
 
 		internal static void Record(string kind, string text, Rect r)
 		{
-			Rect abs = Absolute(r);
-			if (_input || string.IsNullOrEmpty(text) || !Visible(abs)) return;
-			_items.Add(new GuiItem { kind = kind, text = text, rect = abs, alpha = color.a, owner = _owner });
+			if (!string.IsNullOrEmpty(text)) Add(kind, text, Absolute(r));
+		}
+
+		static void Add(string kind, string text, Rect abs)
+		{
+			if (!_input && Visible(abs)) _items.Add(new GuiItem { kind = kind, text = text, rect = abs, alpha = color.a });
 		}
 
 		static bool Clicked(Rect r, string text)
 		{
 			Rect abs = Absolute(r);
-			if (!_input && Visible(abs)) _items.Add(new GuiItem { kind = "button", text = text ?? "", rect = abs, alpha = color.a, owner = _owner });
+			Add("button", text ?? "", abs);
 			if (_input && click.HasValue && abs.Contains(click.Value) && _frames.Peek().clip.Contains(click.Value))
 			{
 				click = null;
