@@ -24,6 +24,11 @@ public class BallController : MonoBehaviour
         BallCollision.ballCollided += LatestBallCollisionObject; 
     }
 
+    void OnDestroy()
+    {
+        BallCollision.ballCollided -= LatestBallCollisionObject;
+    }
+
     void FixedUpdate()
     {
         // Curve force is applied only above this speed. Slower balls keep their state but get no

@@ -68,9 +68,10 @@ public class EndGameGUI : MonoBehaviour {
 	}
 	
 	private void Update () {
-		// This reassigns the game's current player to the stored winner on every frame, so OnGUI
-		// reads the winner through currentPlayer; null there means a draw.
-		GameController.currentGame.currentPlayer = _winnner;
+		// While shown, this reassigns the game's current player to the stored winner on every
+		// frame, so OnGUI reads the winner through currentPlayer; null there means a draw.
+		if (_state == State.Showing)
+			GameController.currentGame.currentPlayer = _winnner;
 		// The layout is a column of six button-height slots centred on screen: header in slot 0, a
 		// four-slot background in slots 1 to 4, and the okay button in slot 5.
 		_header.position = CalculateButtonPosition(0, 6);

@@ -303,7 +303,9 @@ public class GameController : MonoBehaviour {
 				break;
 				
 			case (Game.ShotResult.ThrowIn):
-				SwitchPlayer();
+				if (_instance.ShouldSwitchPlayer()) {
+					SwitchPlayer();
+				}
 				currentGame.state = Game.State.ThrowInSetup;
 				break;
 				
@@ -686,11 +688,14 @@ public class GameController : MonoBehaviour {
 		float shiftTime = Time.time + movePlayerPieceWithBallTime;
 		while (Time.time < shiftTime) {
 			for (int i = 0; i < _piecesToMove.Count; i++) { 
-				// The interpolation factor is elapsed seconds, not a fraction of
-				// movePlayerPieceWithBallTime. Vector3.Lerp clamps it at 1.
-				_piecesToMove[i].transform.position = Vector3.Lerp(_piecesStartPositions[i],_piecesEndPositions[i],Time.time - _setupForGoalKickStartTime);
+				// The interpolation factor is the fraction of movePlayerPieceWithBallTime gone by.
+				_piecesToMove[i].transform.position = Vector3.Lerp(_piecesStartPositions[i],_piecesEndPositions[i],(Time.time - _setupForGoalKickStartTime) / movePlayerPieceWithBallTime);
 			}
 			yield return null;
+		}
+		// The loop's last frame falls just short of the end, so the pieces are set on it.
+		for (int i = 0; i < _piecesToMove.Count; i++) {
+			_piecesToMove[i].transform.position = _piecesEndPositions[i];
 		}
 	}
 	
@@ -1105,7 +1110,7 @@ public class GameController : MonoBehaviour {
 				
 				// After a foul-play turnover the new side goes straight to shooting, with no move
 				// phase.
-				SetupForShooting();
+				SetupShooting();
 			}
 			else {
 				_playerPieceTakingBall.rigidbody.angularVelocity = Vector3.zero;
@@ -1170,13 +1175,15 @@ public class GameController : MonoBehaviour {
 				// goal under attack.
 				_targetPositions[_playerPiecesInsidePenaltyArea.IndexOf(PP)] = PP.transform.position + (PlayingField.instance.penaltyArea.x * ((_victim.player == currentGame.player1) ? Vector3.left : Vector3.right));
 			}
-			_playerPiecesInsidePenaltyArea.Add(GetOponentGoalKeeper());
+			// The keeper defending the penalty is the victim's opponent's, whichever side is current.
+			PlayerPiece goalKeeper = (_victim.player == currentGame.player1) ? player2GoalKeeper : player1GoalKeeper;
+			_playerPiecesInsidePenaltyArea.Add(goalKeeper);
 			// The keeper is held kinematic and without gravity until the animation takes over and
 			// releases it.
-			GetOponentGoalKeeper().rigidbody.isKinematic = true;
-			GetOponentGoalKeeper().rigidbody.useGravity = false;
-			_startPositions[_startPositions.Length - 1] = GetOponentGoalKeeper().transform.position;
-			_targetPositions[_targetPositions.Length - 1] = PlayingField.GetGoalKeeperPosition(GetOponentGoalKeeper().player);
+			goalKeeper.rigidbody.isKinematic = true;
+			goalKeeper.rigidbody.useGravity = false;
+			_startPositions[_startPositions.Length - 1] = goalKeeper.transform.position;
+			_targetPositions[_targetPositions.Length - 1] = PlayingField.GetGoalKeeperPosition(goalKeeper.player);
 			
 			_setupPenaltyKickStartTime = Time.time;
 			_setupPenaltyKickStarted = true;

@@ -165,8 +165,9 @@ public class MovingAI : MonoBehaviour {
         _playersAlreadyMoved.Add(_piece);
 
         // Step averageMoveDistance toward +x for player1 (otherwise -x) only if that point is in
-        // bounds. Then jitter by up to ±5 in z and ±averageMoveDistance/2 in x: with 10, the piece
-        // lands 5 to 15 ahead.
+        // bounds, else stay. Then jitter by up to ±5 in z and ±averageMoveDistance/2 in x: with
+        // 10, the piece lands 5 to 15 ahead.
+        _pieceTargetPos = _piece.transform.position;
         if (!PlayingField.IsOutOfBounds(_piece.transform.position + 
             averageMoveDistance*(horizontalIsPositive ? Vector3.right : Vector3.left)))
         {
@@ -242,7 +243,7 @@ public class MovingAI : MonoBehaviour {
             pieces.Add(closestPiece);
             playerPieces.Remove(closestPiece);
         }
-        _piece = pieces[(int)(Random.value * pieces.Count)];
+        _piece = pieces[Random.Range(0, pieces.Count)];
         _playersAlreadyMoved.Add(_piece);
         // Target is minBallDistance from the ball holder, toward the centre of this side's own end
         // (x = -bounds.x/2 for player1).
@@ -270,7 +271,7 @@ public class MovingAI : MonoBehaviour {
             SetupRandomBackwardMove();
             return;
         }
-        PlayerPiece nearestOpenent = playerPieces[(int)(Random.value * playerPieces.Count)];
+        PlayerPiece nearestOpenent = playerPieces[Random.Range(0, playerPieces.Count)];
         _playersCovered.Add(nearestOpenent);
         PlayerPiece nearestPlayer = null;
         // Own piece nearest that opponent, skipping pieces already moved this turn.
@@ -287,6 +288,7 @@ public class MovingAI : MonoBehaviour {
             }
         }
         _piece = nearestPlayer;
+        _playersAlreadyMoved.Add(_piece);
         // Stand 2 units from the opponent, on the side facing the ball.
         _pieceTargetPos = nearestOpenent.transform.position +
             (GameController.GetBall().transform.position - nearestOpenent.transform.position).normalized * 2;
@@ -299,6 +301,7 @@ public class MovingAI : MonoBehaviour {
         _playersAlreadyMoved.Add(_piece);
 
         // Like the offensive move, but stepping toward this side's own end.
+        _pieceTargetPos = _piece.transform.position;
         if (!PlayingField.IsOutOfBounds(_piece.transform.position +
             averageMoveDistance * (horizontalIsPositive ? Vector3.left : Vector3.right)))
         {
@@ -320,7 +323,7 @@ public class MovingAI : MonoBehaviour {
         // Redraws until the piece is not the ball holder.
         do
         {
-            player = playerPieces[(int)(Random.value * playerPieces.Count)];
+            player = playerPieces[Random.Range(0, playerPieces.Count)];
         } while (player == GameController.currentGame.playerPieceWithBall);
         return player;
     }

@@ -125,10 +125,10 @@ public class ShootingAI : MonoBehaviour {
             }
             if (freePlayers.Count > 0)
             {
-                return freePlayers[(int)(Random.value * freePlayers.Count)];
+                return freePlayers[Random.Range(0, freePlayers.Count)];
             }
         }
-        return playerPieces[(int)(Random.value * playerPieces.Count)];
+        return playerPieces[Random.Range(0, playerPieces.Count)];
     }
 
     bool ShootAtFreePlayer()

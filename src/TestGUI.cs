@@ -44,8 +44,9 @@ public class TestGUI : MonoBehaviour {
 		//reset level if player falls out of level
 		if(ball.position.y<-50){
 
-			// Only the position is reset; the ball's velocity is left unchanged.
+			// The ball comes back at rest.
 			ball.position = ballResetPosistion;
+			ball.rigidbody.velocity = Vector3.zero;
 			CameraController.instance.Reset();
 		}
 	}

@@ -44,6 +44,9 @@ public class FoulTests {
 		Play.MoveTurn(Game.ShotResult.Dribble);
 		PlayerPiece fouler = GameController.GetPlayer1PlayerPieces()[1];
 		Assert.True(PlayingField.IsInsideLeftPenaltyArea(fouler.transform.position));
+		// Player one's keeper, off to one side, is set back in the middle of its goal to face it.
+		PlayerPiece keeper = GameController.GetPlayer1GoalKeeper();
+		keeper.transform.position = new Vector3(-51, 0, 8);
 		PlayerPiece victim = CarryOnto(fouler, fouler.transform.position + new Vector3(-6, 0, 0));
 		Assert.Equal(Game.ShotResult.PenaltyKick, game.shotResult);
 		Play.Showing("Penalty!");
@@ -52,6 +55,7 @@ public class FoulTests {
 		Assert.Same(victim, game.playerPieceWithBall);
 		Assert.Same(game.player2, game.currentPlayer);
 		Assert.Equal(PlayingField.GetLeftPenaltyKickPosition(), new Vector3(GameController.GetBall().transform.position.x, 0, GameController.GetBall().transform.position.z));
+		Assert.Equal(PlayingField.GetGoalKeeperPosition(game.player1), new Vector3(keeper.transform.position.x, 0, keeper.transform.position.z));
 		Play.NoErrors();
 	}
 
@@ -66,6 +70,8 @@ public class FoulTests {
 		Play.Do("wait 10.1");
 		Assert.Equal(Game.State.FoulPlaySetup, game.state);
 		Assert.Contains("penalty", Engine.Sounds);
+		Play.WaitFor(Game.State.ShootingSetup);
+		Play.Showing("Computer: shoot");
 		Play.WaitFor(Game.State.Shooting);
 		Assert.Same(game.player2, game.currentPlayer);
 		Assert.Same(game.player2, game.playerPieceWithBall.player);

@@ -86,6 +86,13 @@ public class MatchTests {
 		Play.Showing("Play", "Help");
 		Play.NotShowing("0-0", "Leave match");
 		Assert.False(Object.FindObjectOfType<GameController>().enabled);
+
+		// A drawn match left from the top strip, its end window still up: the next match begins
+		// with its own player one.
+		Play.Do("click Play", "wait 1", "click Easy", "wait 1");
+		MasterController.EndGame();
+		Play.Do("wait 1", "tap 500 20", "wait 1", "click Leave match", "wait 1", "click Play", "wait 1", "click Easy", "wait 1");
+		Assert.Same(game.player1, game.currentPlayer);
 		Play.NoErrors();
 	}
 }

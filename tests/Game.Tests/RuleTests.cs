@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Flickball.DataModel;
 using UnityEngine;
 using Xunit;
@@ -71,6 +72,15 @@ public class RuleTests {
 		Assert.Same(game.player2, game.currentPlayer);
 		Assert.Equal(new Vector3(10, 0, 35), BallOnGround());
 		Assert.Same(game.player2, game.playerPieceWithBall.player);
+
+		// The computer's defender touched last before the side line: player one throws in.
+		game.currentPlayer = game.player1;
+		PutBall(new Vector3(-10, 0.6f, -40), defender);
+		GameController.BallOutOfBounds(PlayingField.DetermineOutOfBoundsResult(ball.transform.position));
+		GameController.ReplayDone();
+		Play.Do("wait 1.5");
+		Assert.Same(game.player1, game.currentPlayer);
+		Assert.Same(game.player1, game.playerPieceWithBall.player);
 
 		// The computer's defender touched last before the goal line: player one takes the corner.
 		game.currentPlayer = game.player1;
@@ -149,6 +159,54 @@ public class RuleTests {
 		while (game.state == Game.State.ReplayingShot) Play.Do("wait 0.1");
 		Assert.Same(game.player2, game.currentPlayer);
 		Assert.Contains(game.state, new[] { Game.State.ThrowInSetup, Game.State.MovingPlayerWithBall });
+		Play.NoErrors();
+	}
+
+	/// <summary>
+	/// The computer moves with the ball at the given piece; this gives the first pieces that it
+	/// carries, each as where it was lifted and where it was set down.
+	/// </summary>
+	static List<Vector3[]> ComputerMoves(PlayerPiece withBall, int count) {
+		game.shotResult = Game.ShotResult.Dribble;
+		game.currentPlayer = game.player2;
+		game.playerPieceWithBall = withBall;
+		ball.transform.position = withBall.transform.position;
+		Object.FindObjectOfType<GameController>().SetupMovement();
+		FlickoffController.ResetFlickOffController();
+		List<Vector3[]> moves = new List<Vector3[]>();
+		PlayerPiece carried = null;
+		Vector3 from = Vector3.zero;
+		for (int frame = 0; frame < 250 && moves.Count < count; frame++) {
+			Engine.Frame();
+			if (carried != null && !carried.rigidbody.isKinematic) {
+				moves.Add(new[] { from, carried.transform.position });
+				carried = null;
+			}
+			if (carried == null && (carried = GameController.GetPlayer2PlayerPieces().Find(p => p.rigidbody.isKinematic)) != null) from = carried.transform.position;
+		}
+		return moves;
+	}
+
+	[Fact]
+	public void ComputerPieceWhoseStepWouldLeaveTheFieldMovesAroundItsOwnSpot() {
+		Play.Match("Play", "Hard");
+		List<PlayerPiece> computer = GameController.GetPlayer2PlayerPieces();
+		// Attacking, from player one's goal line: a step forward would cross it.
+		for (int i = 0; i < 10; i++) computer[i].transform.position = new Vector3(-50, 0, i * 6 - 27);
+		Vector3[] move = ComputerMoves(computer[9], 1)[0];
+		Assert.InRange(move[1].x - move[0].x, -6, 6);
+
+		// Defending at its own goal line, with player one's side all in its own half: after the
+		// block, each step back would cross the line.
+		Play.Match("Play", "Hard");
+		computer = GameController.GetPlayer2PlayerPieces();
+		for (int i = 0; i < 10; i++) {
+			computer[i].transform.position = new Vector3(50, 0, i * 6 - 27);
+			GameController.GetPlayer1PlayerPieces()[i].transform.position = new Vector3(-20, 0, i * 6 - 27);
+		}
+		List<Vector3[]> moves = ComputerMoves(GameController.GetPlayer1PlayerPieces()[9], 3).GetRange(1, 2).FindAll(m => m[0].x > 45);
+		Assert.NotEmpty(moves);
+		Assert.All(moves, m => Assert.InRange(m[1].x - m[0].x, -6, 6));
 		Play.NoErrors();
 	}
 
