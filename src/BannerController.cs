@@ -16,6 +16,7 @@ public class BannerController : MonoBehaviour {
     private List<GameObject> _bottomBanners;
     private List<GameObject> _leftBanners;
     private List<GameObject> _rightBanners;
+    private List<Texture> _loadedTextures = new List<Texture>();
 
     // Use this for initialization
     void Start() {
@@ -51,11 +52,12 @@ public class BannerController : MonoBehaviour {
 
     IEnumerator LoadBanners()
     {
-        // The download finishes before the loop continues. An empty result skips the banners but
-        // still schedules the next reload.
+        // The download finishes before the loop continues. The next reload is scheduled first, so
+        // an empty or unreadable result skips the banners but not the reload.
         WWW www = new WWW(bannerXmlLocation);
 
         yield return www;
+        StartCoroutine(WaitAndReload());
 
         if (!string.IsNullOrEmpty(www.text))
         {
@@ -76,7 +78,6 @@ public class BannerController : MonoBehaviour {
             StartCoroutine(LoadBanners(_leftBanners, bannerInfo.left));
             StartCoroutine(LoadBanners(_rightBanners, bannerInfo.right));
         }
-        StartCoroutine(WaitAndReload());
     }
 
     /// <summary>
@@ -90,9 +91,11 @@ public class BannerController : MonoBehaviour {
             WWW www = new WWW(urls[i]);
             yield return www;
 
-            if (www.texture != null)
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            if (texture != null)
             {
-                LoadBanner(bannerObjects[i], www.texture);
+                LoadBanner(bannerObjects[i], texture);
             }
         }
     }
@@ -114,8 +117,14 @@ public class BannerController : MonoBehaviour {
         // Each board needs a child named "Plane" carrying the MeshRenderer.
         GameObject textureObject = bannerObject.transform.FindChild("Plane").gameObject;
         // Reading .material gives this renderer its own material instance, so other boards sharing
-        // the material are untouched.
-        textureObject.GetComponent<MeshRenderer>().material.mainTexture = texture;
+        // the material are untouched. A texture that an earlier load gave the board is freed.
+        Material material = textureObject.GetComponent<MeshRenderer>().material;
+        if (_loadedTextures.Remove(material.mainTexture))
+        {
+            Destroy(material.mainTexture);
+        }
+        material.mainTexture = texture;
+        _loadedTextures.Add(texture);
     }
 
     /// <summary>

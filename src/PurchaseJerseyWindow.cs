@@ -325,6 +325,7 @@ public class PurchaseJerseyWindow : MonoBehaviour {
 
     private void BeginDrag () {
         _dragStartPosition = Input.mousePosition;
+        _lastPosition = Input.mousePosition;
         _dragStartScroll = _scrollPosition;
         _dragging = true;
     }

@@ -350,6 +350,7 @@ public class SelectJerseyTournamentWindow : MonoBehaviour
     private void BeginDrag()
     {
         _dragStartPosition = Input.mousePosition;
+        _lastPosition = Input.mousePosition;
         _dragStartScroll = _scrollPosition;
         _dragging = true;
     }

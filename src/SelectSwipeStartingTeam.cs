@@ -252,8 +252,9 @@ public class SelectSwipeStartingTeam : MonoBehaviour
 
     public void Show()
     {
-        // Starts on the first team each time; scroll position itself is not reset here.
+        // Starts on the first team each time, scrolled back to its page.
         _index = 0;
+        _scrollPosition = _targetScrollPosition = Vector2.zero;
         enabled = true;
         _acceptButton.enabled = true;
         _header.enabled = true;
@@ -289,6 +290,7 @@ public class SelectSwipeStartingTeam : MonoBehaviour
     private void BeginDrag()
     {
         _dragStartPosition = Input.mousePosition;
+        _lastPosition = Input.mousePosition;
         _dragStartScroll = _scrollPosition;
         _dragging = true;
     }

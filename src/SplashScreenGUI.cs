@@ -93,14 +93,15 @@ public class SplashScreenGUI : MonoBehaviour
 	public bool isTablet ()
     {
 		
-		// Screen.dpi can be 0 on some devices, which makes these values infinite or NaN.
+		// Screen.dpi can be 0 on some devices, which makes these values infinite or NaN; such a
+		// device is not taken for a tablet.
 		float width = Screen.width / Screen.dpi;
 		float height = Screen.height / Screen.dpi;
 		double diagonal = Mathf.Sqrt (Mathf.Pow (width, 2) + Mathf.Pow (height, 2));
 		
 		// A 6 inch diagonal is the tablet threshold, for example 1536x2048 pixels at 264 dpi is
 		// about 9.7 inches.
-		return diagonal >= 6;
+		return Screen.dpi > 0 && diagonal >= 6;
 	}
 
 	void OnGUI ()

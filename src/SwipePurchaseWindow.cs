@@ -343,6 +343,7 @@ public class SwipePurchaseWindow : MonoBehaviour {
 
 	private void BeginDrag() {
 		_dragStartPosition = Input.mousePosition;
+		_lastPosition = Input.mousePosition;
 		_dragStartScroll = _scrollPosition;
 
 		_dragging = true;

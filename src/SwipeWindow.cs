@@ -269,6 +269,7 @@ public class SwipeWindow : MonoBehaviour {
 	
 	private void BeginDrag() {
 		_dragStartPosition = Input.mousePosition;
+		_lastPosition = Input.mousePosition;
 		_dragStartScroll = _scrollPosition;
 		
 		_dragging = true;

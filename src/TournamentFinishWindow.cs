@@ -171,6 +171,9 @@ public class TournamentFinishWindow : MonoBehaviour {
         GUI.color = GetAlpha(Color.white);
 
 		GUILayout.BeginArea(_contextRect);
+        // The rows scroll as dragged; the player's own row ends 5.5 rows down.
+        _scrollPosition = GUI.BeginScrollView(new Rect(0, 0, _contextRect.width, _contextRect.height), _scrollPosition,
+            new Rect(0, 0, _contextRect.width - _scroolWidth, _teamDimensions.y * 5.5f), false, true);
         
         // Trophy is centred vertically on the first team row.
         GUI.DrawTexture(new Rect(trophy.width * .5f, _teamDimensions.y + (_teamDimensions.y-trophy.height)/2f, trophy.width, trophy.height), trophy);
@@ -187,6 +190,7 @@ public class TournamentFinishWindow : MonoBehaviour {
             DrawPlayerTeam();
             GUI.EndGroup();
         }
+        GUI.EndScrollView();
         
 		GUILayout.EndArea();
 		GUI.color = Color.white;

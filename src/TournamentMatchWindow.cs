@@ -189,13 +189,16 @@ public class TournamentMatchWindow : MonoBehaviour {
         // Usable width leaves room for the scrollbar and box margins.
         float w = _contextRect.width - _scroolWidth - skin.box.margin.left - skin.box.margin.right;
         
-        // Requires Show to have run first; matches is null until then.
+        // Requires Show to have run first; matches is null until then. The rows scroll as dragged.
+        _scrollPosition = GUI.BeginScrollView(new Rect(0, 0, _contextRect.width, _contextRect.height), _scrollPosition,
+            new Rect(0, 0, w, _teamNameSize.y * (matches.Count + 1.5f)), false, true);
         for (int i = 0; i < matches.Count; i++) {
             // Row i starts at (i + 1.25) row heights, leaving a gap above the first match.
             GUI.BeginGroup(new Rect(0, _teamNameSize.y*(i+1.25f), w, _teamNameSize.y));
             DrawMatch(matches[i], w);
             GUI.EndGroup();
         }
+        GUI.EndScrollView();
         
 		GUILayout.EndArea();
 		GUI.color = Color.white;

@@ -208,6 +208,9 @@ public class TournamentWindow : MonoBehaviour {
 	/// the rank and is left empty here.
 	/// </summary>
 	private void DrawTop() {
+		// The rows leave their own colour on the shared styles, so the header sets its own.
+		_textLeftStyle.normal.textColor = textColor;
+		_textMiddleStyle.normal.textColor = textColor;
 		float currentX = _numbersSize.x;
 		
 		GUI.Label(new Rect(currentX, 0, _teamNameSize.x, _teamNameSize.y), Localization.Text("tournament-header-team"), _textLeftStyle);

@@ -49,7 +49,7 @@ public class PurchaseTests {
 		Play.Showing("Player 1 - now Own colours", "Lakeside Lions", "Player 1 / Player 2");
 		Play.Do("click Player 1 / Player 2", "wait 1");
 		Play.Showing("Player 2 - now Own colours");
-		Play.Do("drag 700 300 300 300 0.2", "wait 1");
+		Play.Do("drag 700 300 300 300 0.2", "wait 1", "tap 350 300", "wait 1");
 		Play.Showing("Tin Town Tigers");
 		Play.Do("click OK", "wait 1");
 		Play.Showing("Tin Town Tigers", "Home jersey", "Select Home");

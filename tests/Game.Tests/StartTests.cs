@@ -66,6 +66,9 @@ public class StartTests {
 		Play.Do("drag 700 300 300 300 0.2", "wait 1");
 		Assert.Contains(Play.Shown(), t => t.StartsWith("Moving:"));
 		Assert.DoesNotContain(Play.Shown(), t => t.StartsWith("Flick off:"));
+		// A tap away from where the drag ended turns no page.
+		Play.Do("tap 350 300", "wait 1");
+		Assert.Contains(Play.Shown(), t => t.StartsWith("Moving:"));
 		Play.Do("drag 700 300 300 300 0.2", "wait 1", "drag 700 300 300 300 0.2", "wait 1");
 		Assert.Contains(Play.Shown(), t => t.StartsWith("Shooting:"));
 		Play.Do("drag 300 300 700 300 0.2", "wait 1");

@@ -88,6 +88,29 @@ public class TournamentTests {
 	}
 
 	[Fact]
+	public void ANewTournamentOffersTheFirstTeamAgainAndShortWindowsScroll() {
+		Play.Menu();
+		MasterController.StartNewTournament();
+		Play.Do("wait 1", "click OK", "wait 1", "drag 700 300 300 300 0.2", "wait 1", "click Select", "wait 1", "click OK", "wait 1");
+		Assert.Equal(TeamJersey.Tigers, Player().team);
+		Play.Do("click Back", "wait 1");
+		MasterController.StartNewTournament();
+		Play.Do("wait 1", "click OK", "wait 1");
+		Play.Showing("Lakeside Lions");
+		Play.NotShowing("Tin Town Tigers");
+
+		// On a short screen the round's last match is below the window until dragged up.
+		Engine.SetScreen(480, 270, 132);
+		MasterController.GoToNextTournamentMatch();
+		Play.Do("wait 1");
+		string last = ShortName(TournamentInfo.GetThisRoundMatches(0)[3].awayTeam);
+		Play.NotShowing(last);
+		Play.Do("drag 200 150 200 70 0.3", "wait 1");
+		Play.Showing(last);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void EveryTeamMeetsEveryOtherOnceOneMatchARound() {
 		TournamentInfo.StartNew(TeamJersey.Eagles, teams);
 		Assert.Equal(7, TournamentInfo.numberTotalRound);
