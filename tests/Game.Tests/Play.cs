@@ -47,14 +47,19 @@ static class Play {
 
 	public static void MoveTurn(Game.ShotResult lastShot) {
 		Match();
+		Turn(lastShot, game.player1, GameController.GetPlayer1PlayerPieces()[8]);
+		Play.Do("wait 0.1");
+	}
+
+	/// <summary>The given side's move phase begins, the ball at the given piece, after the given shot.</summary>
+	public static void Turn(Game.ShotResult lastShot, Player side, PlayerPiece withBall) {
 		game.shotResult = lastShot;
-		game.currentPlayer = game.player1;
-		game.playerPieceWithBall = GameController.GetPlayer1PlayerPieces()[8];
-		ball.transform.position = game.playerPieceWithBall.transform.position;
+		game.currentPlayer = side;
+		game.playerPieceWithBall = withBall;
+		ball.transform.position = withBall.transform.position;
 		Object.FindObjectOfType<GameController>().SetupMovement();
 		// The flick-off waiting for its tap is over.
 		FlickoffController.ResetFlickOffController();
-		Play.Do("wait 0.1");
 	}
 
 	public static void Do(params string[] commands) {

@@ -167,12 +167,7 @@ public class RuleTests {
 	/// carries, each as where it was lifted and where it was set down.
 	/// </summary>
 	static List<Vector3[]> ComputerMoves(PlayerPiece withBall, int count) {
-		game.shotResult = Game.ShotResult.Dribble;
-		game.currentPlayer = game.player2;
-		game.playerPieceWithBall = withBall;
-		ball.transform.position = withBall.transform.position;
-		Object.FindObjectOfType<GameController>().SetupMovement();
-		FlickoffController.ResetFlickOffController();
+		Play.Turn(Game.ShotResult.Dribble, game.player2, withBall);
 		List<Vector3[]> moves = new List<Vector3[]>();
 		PlayerPiece carried = null;
 		Vector3 from = Vector3.zero;
