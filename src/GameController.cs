@@ -432,21 +432,21 @@ public class GameController : MonoBehaviour {
 	}
 	
 	private void UpdatePlayerPieceHighlight() {
-		foreach (PlayerPiece PP in player1Pieces) {
-			if (currentGame.player1 == currentGame.currentPlayer && currentGame.state == Game.State.Moving && PP != currentGame.playerPieceWithBall) {
-				PP.Highlight();
+		foreach (PlayerPiece piece in player1Pieces) {
+			if (currentGame.player1 == currentGame.currentPlayer && currentGame.state == Game.State.Moving && piece != currentGame.playerPieceWithBall) {
+				piece.Highlight();
 			}
 			else {
-				PP.Unhighlight();
+				piece.Unhighlight();
 			}
 		}
 		
-		foreach (PlayerPiece PP in player2Pieces) {
-			if (currentGame.player2 == currentGame.currentPlayer && currentGame.state == Game.State.Moving && PP != currentGame.playerPieceWithBall) {
-				PP.Highlight();
+		foreach (PlayerPiece piece in player2Pieces) {
+			if (currentGame.player2 == currentGame.currentPlayer && currentGame.state == Game.State.Moving && piece != currentGame.playerPieceWithBall) {
+				piece.Highlight();
 			}
 			else {
-				PP.Unhighlight();
+				piece.Unhighlight();
 			}
 		}
 	}
@@ -471,25 +471,25 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void ResolveGoal() {
-		bool sameplayercanshootagain = false;
+		bool samePlayerKeepsTurn = false;
 		// The ball's x sign tells which goal it is in: x > 0 is a goal for player1, otherwise for
 		// player2. If the conceding side is already current, it keeps the turn. Otherwise the turn
 		// switches. Either way the conceding side takes the kickoff.
 		if (_ball.transform.position.x > 0) {
 			currentGame.player1Score++;
 			if (currentGame.currentPlayer == currentGame.player2) {
-				sameplayercanshootagain = true;	
+				samePlayerKeepsTurn = true;	
 			}
 		}
 		else {
 			currentGame.player2Score++;
 			if (currentGame.currentPlayer == currentGame.player1) {
-				sameplayercanshootagain = true;	
+				samePlayerKeepsTurn = true;	
 			}
 		}
 		
 		LetGoOfSelectedPlayerPiece();
-		if(!sameplayercanshootagain)
+		if(!samePlayerKeepsTurn)
 			SwitchPlayer();
 		
 		// The goal limit is checked after scoring and before the kickoff. For example, with
@@ -537,19 +537,19 @@ public class GameController : MonoBehaviour {
 				_piecesStartPositions = new List<Vector3>();
 				_piecesEndPositions = new List<Vector3>();
 				
-				foreach (PlayerPiece PP in player1Pieces) {
-					if (PlayingField.IsInsideCenterCircle(PP.transform.position)) {
-						_piecesToMove.Add(PP);
-						_piecesStartPositions.Add(PP.transform.position);
-						_piecesEndPositions.Add(PlayingField.CalculatePositionOutsideCenterCircle(PP.transform.position));
+				foreach (PlayerPiece piece in player1Pieces) {
+					if (PlayingField.IsInsideCenterCircle(piece.transform.position)) {
+						_piecesToMove.Add(piece);
+						_piecesStartPositions.Add(piece.transform.position);
+						_piecesEndPositions.Add(PlayingField.CalculatePositionOutsideCenterCircle(piece.transform.position));
 					}
 				}
 				
-				foreach (PlayerPiece PP in player2Pieces) {
-					if (PlayingField.IsInsideCenterCircle(PP.transform.position)) {
-						_piecesToMove.Add(PP);
-						_piecesStartPositions.Add(PP.transform.position);
-						_piecesEndPositions.Add(PlayingField.CalculatePositionOutsideCenterCircle(PP.transform.position));
+				foreach (PlayerPiece piece in player2Pieces) {
+					if (PlayingField.IsInsideCenterCircle(piece.transform.position)) {
+						_piecesToMove.Add(piece);
+						_piecesStartPositions.Add(piece.transform.position);
+						_piecesEndPositions.Add(PlayingField.CalculatePositionOutsideCenterCircle(piece.transform.position));
 					}
 				}
 				_kickoffSetupStarted = true;
@@ -566,8 +566,8 @@ public class GameController : MonoBehaviour {
 				_playerPiecesReset = false;
 				// The kickoff goes to the current player's piece closest to the ball, which after
 				// ResolveGoal is the conceding side.
-				List<PlayerPiece> _pieceWithBallSelectingOptions = (currentGame.currentPlayer == currentGame.player1) ? player1Pieces : player2Pieces;
-				PlayerPiece closestPlayerPiece = FindClosestPlayerPiece(_pieceWithBallSelectingOptions);
+				List<PlayerPiece> currentPlayerPieces = (currentGame.currentPlayer == currentGame.player1) ? player1Pieces : player2Pieces;
+				PlayerPiece closestPlayerPiece = FindClosestPlayerPiece(currentPlayerPieces);
 				closestPlayerPiece.Select();
 				currentGame.playerPieceWithBall = closestPlayerPiece;
 				currentGame.state = Game.State.MovingPlayerWithBall;
@@ -584,22 +584,22 @@ public class GameController : MonoBehaviour {
 			_piecesStartPositions = new List<Vector3>();
 			_piecesEndPositions = new List<Vector3>();
 			
-			foreach (PlayerPiece PP in player1Pieces) {
+			foreach (PlayerPiece piece in player1Pieces) {
 				// Pieces of either team within 5 units of the throw-in spot are moved aside.
-				if (Vector3.Distance(_ball.transform.position, PP.transform.position) < 5.0f) {
-					_piecesToMove.Add(PP);
-					_piecesStartPositions.Add(PP.transform.position);
+				if (Vector3.Distance(_ball.transform.position, piece.transform.position) < 5.0f) {
+					_piecesToMove.Add(piece);
+					_piecesStartPositions.Add(piece.transform.position);
 					// They are pushed 5 units along z, toward smaller z when the ball is on the
 					// positive z side and toward larger z otherwise.
-					_piecesEndPositions.Add(PP.transform.position - ((_ball.transform.position.z > 0) ? Vector3.forward : Vector3.back) * 5.0f);
+					_piecesEndPositions.Add(piece.transform.position - ((_ball.transform.position.z > 0) ? Vector3.forward : Vector3.back) * 5.0f);
 				}
 			}
 			
-			foreach (PlayerPiece PP in player2Pieces) {
-				if (Vector3.Distance(_ball.transform.position, PP.transform.position) < 5.0f) {
-					_piecesToMove.Add(PP);
-					_piecesStartPositions.Add(PP.transform.position);
-					_piecesEndPositions.Add(PP.transform.position - ((_ball.transform.position.z > 0) ? Vector3.forward : Vector3.back) * 5.0f);
+			foreach (PlayerPiece piece in player2Pieces) {
+				if (Vector3.Distance(_ball.transform.position, piece.transform.position) < 5.0f) {
+					_piecesToMove.Add(piece);
+					_piecesStartPositions.Add(piece.transform.position);
+					_piecesEndPositions.Add(piece.transform.position - ((_ball.transform.position.z > 0) ? Vector3.forward : Vector3.back) * 5.0f);
 				}
 			}
 			
@@ -615,8 +615,8 @@ public class GameController : MonoBehaviour {
 			}
 			else {
  				LetGoOfSelectedPlayerPiece();
-				List<PlayerPiece> _pieceWithBallSelectingOptions = (currentGame.currentPlayer == currentGame.player1) ? player1Pieces : player2Pieces;
-				PlayerPiece closestPlayerPiece = FindClosestPlayerPiece(_pieceWithBallSelectingOptions);
+				List<PlayerPiece> currentPlayerPieces = (currentGame.currentPlayer == currentGame.player1) ? player1Pieces : player2Pieces;
+				PlayerPiece closestPlayerPiece = FindClosestPlayerPiece(currentPlayerPieces);
 				closestPlayerPiece.Select();
 				currentGame.playerPieceWithBall = closestPlayerPiece;
 				currentGame.state = Game.State.MovingPlayerWithBall;
@@ -630,8 +630,8 @@ public class GameController : MonoBehaviour {
 		_ball.transform.position = currentGame.outOfBoundsPosition;
 		LetGoOfSelectedPlayerPiece();
 
-		List<PlayerPiece> _pieceWithBallSelectingOptions = (currentGame.currentPlayer == currentGame.player1) ? player1Pieces : player2Pieces;
-		PlayerPiece closestPlayerPiece = FindClosestPlayerPiece(_pieceWithBallSelectingOptions);
+		List<PlayerPiece> currentPlayerPieces = (currentGame.currentPlayer == currentGame.player1) ? player1Pieces : player2Pieces;
+		PlayerPiece closestPlayerPiece = FindClosestPlayerPiece(currentPlayerPieces);
 		closestPlayerPiece.Select();
 		currentGame.playerPieceWithBall = closestPlayerPiece;
 		currentGame.state = Game.State.MovingPlayerWithBall;
@@ -646,9 +646,9 @@ public class GameController : MonoBehaviour {
 		// This makes SetupForShooting clear the penalty area a second time once the keeper is
 		// ready to shoot.
 		wasGoalKick = true;
-		PlayerPiece closestPlayerPiece = (currentGame.currentPlayer == currentGame.player1) ? player1GoalKeeper : player2GoalKeeper;
-		closestPlayerPiece.Select();
-		currentGame.playerPieceWithBall = closestPlayerPiece;
+		PlayerPiece goalKeeper = (currentGame.currentPlayer == currentGame.player1) ? player1GoalKeeper : player2GoalKeeper;
+		goalKeeper.Select();
+		currentGame.playerPieceWithBall = goalKeeper;
 		currentGame.state = Game.State.MovingPlayerWithBall;
 	}
 	
@@ -657,31 +657,31 @@ public class GameController : MonoBehaviour {
 		_piecesStartPositions = new List<Vector3>();
 		_piecesEndPositions = new List<Vector3>();
 		
-		foreach (PlayerPiece PP in player1Pieces) {
+		foreach (PlayerPiece piece in player1Pieces) {
 			// Only the current player's own penalty area is cleared, left for player1 and right
 			// for player2, and pieces of both teams are moved.
-			if (currentGame.currentPlayer == currentGame.player1 && PlayingField.IsInsideLeftPenaltyArea(PP.transform.position)) {
-				_piecesToMove.Add(PP);
-				_piecesStartPositions.Add(PP.transform.position);
-				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(PP.transform.position));
+			if (currentGame.currentPlayer == currentGame.player1 && PlayingField.IsInsideLeftPenaltyArea(piece.transform.position)) {
+				_piecesToMove.Add(piece);
+				_piecesStartPositions.Add(piece.transform.position);
+				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(piece.transform.position));
 			}
-			else if (currentGame.currentPlayer == currentGame.player2 && PlayingField.IsInsideRightPenaltyArea(PP.transform.position)) {
-				_piecesToMove.Add(PP);
-				_piecesStartPositions.Add(PP.transform.position);
-				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(PP.transform.position));
+			else if (currentGame.currentPlayer == currentGame.player2 && PlayingField.IsInsideRightPenaltyArea(piece.transform.position)) {
+				_piecesToMove.Add(piece);
+				_piecesStartPositions.Add(piece.transform.position);
+				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(piece.transform.position));
 			}
 		}
 		
-		foreach (PlayerPiece PP in player2Pieces) {
-			if (currentGame.currentPlayer == currentGame.player1 && PlayingField.IsInsideLeftPenaltyArea(PP.transform.position)) {
-				_piecesToMove.Add(PP);
-				_piecesStartPositions.Add(PP.transform.position);
-				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(PP.transform.position));
+		foreach (PlayerPiece piece in player2Pieces) {
+			if (currentGame.currentPlayer == currentGame.player1 && PlayingField.IsInsideLeftPenaltyArea(piece.transform.position)) {
+				_piecesToMove.Add(piece);
+				_piecesStartPositions.Add(piece.transform.position);
+				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(piece.transform.position));
 			}
-			else if (currentGame.currentPlayer == currentGame.player2 && PlayingField.IsInsideRightPenaltyArea(PP.transform.position)) {
-				_piecesToMove.Add(PP);
-				_piecesStartPositions.Add(PP.transform.position);
-				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(PP.transform.position));
+			else if (currentGame.currentPlayer == currentGame.player2 && PlayingField.IsInsideRightPenaltyArea(piece.transform.position)) {
+				_piecesToMove.Add(piece);
+				_piecesStartPositions.Add(piece.transform.position);
+				_piecesEndPositions.Add(PlayingField.CalculatePositionOutsidePenaltyArea(piece.transform.position));
 			}
 		}
 		_setupForGoalKickStartTime = Time.time;
@@ -738,11 +738,11 @@ public class GameController : MonoBehaviour {
 		// Pieces of the side giving up the turn, except the one holding the ball, are made
 		// physical again.
 		if (currentGame.currentPlayer == currentGame.player1) {
-			foreach (PlayerPiece PP in _instance.player1Pieces) {
-				if (PP != currentGame.playerPieceWithBall) {
-					PP.rigidbody.isKinematic = false;
-					PP.rigidbody.constraints = RigidbodyConstraints.None;
-					PP.rigidbody.WakeUp();
+			foreach (PlayerPiece piece in _instance.player1Pieces) {
+				if (piece != currentGame.playerPieceWithBall) {
+					piece.rigidbody.isKinematic = false;
+					piece.rigidbody.constraints = RigidbodyConstraints.None;
+					piece.rigidbody.WakeUp();
 				}
 			}
 			
@@ -771,11 +771,11 @@ public class GameController : MonoBehaviour {
 					}
 				}
 			}
-			foreach (PlayerPiece PP in _instance.player2Pieces) {
-				if (PP != currentGame.playerPieceWithBall) {
-					PP.rigidbody.isKinematic = false;
-					PP.rigidbody.constraints = RigidbodyConstraints.None;
-					PP.rigidbody.WakeUp();
+			foreach (PlayerPiece piece in _instance.player2Pieces) {
+				if (piece != currentGame.playerPieceWithBall) {
+					piece.rigidbody.isKinematic = false;
+					piece.rigidbody.constraints = RigidbodyConstraints.None;
+					piece.rigidbody.WakeUp();
 				}
 			}
 			currentGame.currentPlayer = currentGame.player1;
@@ -819,13 +819,13 @@ public class GameController : MonoBehaviour {
 		
 		// The first piece is taken as the starting candidate. On equal distance the earlier piece
 		// wins. An empty list returns null.
-		foreach (PlayerPiece PP in playerPiecesToCheck) {
+		foreach (PlayerPiece piece in playerPiecesToCheck) {
 			if (returnPlayerPiece == null) {
-				returnPlayerPiece = PP;
+				returnPlayerPiece = piece;
 			}
 			else {
-				if (Vector3.Distance(_ball.transform.position, PP.transform.position) < Vector3.Distance(_ball.transform.position, returnPlayerPiece.transform.position)) {
-					returnPlayerPiece = PP;
+				if (Vector3.Distance(_ball.transform.position, piece.transform.position) < Vector3.Distance(_ball.transform.position, returnPlayerPiece.transform.position)) {
+					returnPlayerPiece = piece;
 				}
 			}
 		}
@@ -835,8 +835,8 @@ public class GameController : MonoBehaviour {
 	private void LetGoOfSelectedPlayerPiece() {
 		if (currentGame.playerPieceWithBall != null) {
 			currentGame.playerPieceWithBall.Unselect();
-			foreach (Collider C in currentGame.playerPieceWithBall.GetComponentsInChildren<Collider>()) {
-				C.enabled = true;
+			foreach (Collider pieceCollider in currentGame.playerPieceWithBall.GetComponentsInChildren<Collider>()) {
+				pieceCollider.enabled = true;
 			}
 			currentGame.playerPieceWithBall.rigidbody.constraints = RigidbodyConstraints.None;
 			currentGame.playerPieceWithBall.rigidbody.isKinematic = false;
@@ -848,8 +848,8 @@ public class GameController : MonoBehaviour {
 		// The held piece is made kinematic with its colliders off so that scripted moves do not
 		// collide with the ball or with other pieces.
 		currentGame.playerPieceWithBall.rigidbody.isKinematic = true;
-		foreach (Collider C in currentGame.playerPieceWithBall.GetComponentsInChildren<Collider>()) {
-			C.enabled = false;
+		foreach (Collider pieceCollider in currentGame.playerPieceWithBall.GetComponentsInChildren<Collider>()) {
+			pieceCollider.enabled = false;
 		}
 	}
 
@@ -940,9 +940,9 @@ public class GameController : MonoBehaviour {
 	}
 	
 	private void SetupPlayersPiecesFromPurchaseInfo(JerseyPurchase playerOneColor, JerseyPurchase playerTwoColor) {
-		foreach (PlayerPiece PP in player1Pieces) {
-			PP.isGoalKeeper = false;
-			PP.player = currentGame.player1;
+		foreach (PlayerPiece piece in player1Pieces) {
+			piece.isGoalKeeper = false;
+			piece.player = currentGame.player1;
 		}
 		// Keeper flags are reapplied on every call because the outfield loop above clears
 		// isGoalKeeper.
@@ -952,9 +952,9 @@ public class GameController : MonoBehaviour {
 		SetPlayerColor (player1Pieces, player1GoalKeeper, jers.teamJersey, jers.teamState, player1AnimatedPiece);
 
 		
-		foreach (PlayerPiece PP in player2Pieces) {
-			PP.isGoalKeeper = false;
-			PP.player = currentGame.player2;
+		foreach (PlayerPiece piece in player2Pieces) {
+			piece.isGoalKeeper = false;
+			piece.player = currentGame.player2;
 		}
 		player2GoalKeeper.isGoalKeeper = true;
 		player2GoalKeeper.player = currentGame.player2;
@@ -962,9 +962,9 @@ public class GameController : MonoBehaviour {
 		SetPlayerColor (player2Pieces, player2GoalKeeper, jers1.teamJersey, jers1.teamState, player2AnimatedPiece);
 	}
 	protected void SetPlayerColor(List<PlayerPiece> playerPieces, PlayerPiece goalKeeper, TeamJersey teamJersey, TeamState teamState, PlayerPiece animatedPlayer) {
-		foreach (PlayerPiece PP in playerPieces) {
-			PP.teamState = teamState;
-			PP.teamColour = teamJersey;
+		foreach (PlayerPiece piece in playerPieces) {
+			piece.teamState = teamState;
+			piece.teamColour = teamJersey;
 		}
 		animatedPlayer.isGoalKeeper = false;
 		animatedPlayer.teamState = teamState;
@@ -1154,14 +1154,14 @@ public class GameController : MonoBehaviour {
 			_penaltyKickPosition = (_victim.player == currentGame.player1) ? PlayingField.GetRightPenaltyKickPosition() : PlayingField.GetLeftPenaltyKickPosition();
 			
 			_playerPiecesInsidePenaltyArea = new List<PlayerPiece>();
-			foreach (PlayerPiece PP in player1Pieces) {
-				if (((_victim.player == currentGame.player2) ? PlayingField.IsInsideLeftPenaltyArea(PP.transform.position) : PlayingField.IsInsideRightPenaltyArea(PP.transform.position)) && PP != _victim) {
-					_playerPiecesInsidePenaltyArea.Add(PP);
+			foreach (PlayerPiece piece in player1Pieces) {
+				if (((_victim.player == currentGame.player2) ? PlayingField.IsInsideLeftPenaltyArea(piece.transform.position) : PlayingField.IsInsideRightPenaltyArea(piece.transform.position)) && piece != _victim) {
+					_playerPiecesInsidePenaltyArea.Add(piece);
 				}
 			}
-			foreach (PlayerPiece PP in player2Pieces) {
-				if (((_victim.player == currentGame.player2) ? PlayingField.IsInsideLeftPenaltyArea(PP.transform.position) : PlayingField.IsInsideRightPenaltyArea(PP.transform.position)) && PP != _victim) {
-					_playerPiecesInsidePenaltyArea.Add(PP);
+			foreach (PlayerPiece piece in player2Pieces) {
+				if (((_victim.player == currentGame.player2) ? PlayingField.IsInsideLeftPenaltyArea(piece.transform.position) : PlayingField.IsInsideRightPenaltyArea(piece.transform.position)) && piece != _victim) {
+					_playerPiecesInsidePenaltyArea.Add(piece);
 				}
 			}
 			
@@ -1169,11 +1169,11 @@ public class GameController : MonoBehaviour {
 			// afterwards.
 			_startPositions = new Vector3[_playerPiecesInsidePenaltyArea.Count + 1];
 			_targetPositions = new Vector3[_playerPiecesInsidePenaltyArea.Count + 1];
-			foreach (PlayerPiece PP in _playerPiecesInsidePenaltyArea) {
-				_startPositions[_playerPiecesInsidePenaltyArea.IndexOf(PP)] = PP.transform.position;
+			foreach (PlayerPiece piece in _playerPiecesInsidePenaltyArea) {
+				_startPositions[_playerPiecesInsidePenaltyArea.IndexOf(piece)] = piece.transform.position;
 				// Pieces in the penalty area are pushed penaltyArea.x units along x, away from the
 				// goal under attack.
-				_targetPositions[_playerPiecesInsidePenaltyArea.IndexOf(PP)] = PP.transform.position + (PlayingField.instance.penaltyArea.x * ((_victim.player == currentGame.player1) ? Vector3.left : Vector3.right));
+				_targetPositions[_playerPiecesInsidePenaltyArea.IndexOf(piece)] = piece.transform.position + (PlayingField.instance.penaltyArea.x * ((_victim.player == currentGame.player1) ? Vector3.left : Vector3.right));
 			}
 			// The keeper defending the penalty is the victim's opponent's, whichever side is current.
 			PlayerPiece goalKeeper = (_victim.player == currentGame.player1) ? player2GoalKeeper : player1GoalKeeper;
@@ -1230,11 +1230,11 @@ public class GameController : MonoBehaviour {
 						
 						// While the ball moves, cleared pieces and the keeper hop toward their
 						// targets and are given back to physics every frame.
-						foreach (PlayerPiece PP in _playerPiecesInsidePenaltyArea) {
-							PP.transform.rotation = PP.GetDefaultRotation();
-							PP.transform.position = Vector3.Lerp(PP.transform.position, _targetPositions[_playerPiecesInsidePenaltyArea.IndexOf(PP)], (progress * 6 - 1.0f) / 4.0f) + Vector3.up * Mathf.Sin(Mathf.PI * (progress * 6 - 1.0f) / 5.0f) * movePlayerPieceWithBallHeight;
-							PP.rigidbody.isKinematic = false;
-							PP.rigidbody.useGravity = true;
+						foreach (PlayerPiece piece in _playerPiecesInsidePenaltyArea) {
+							piece.transform.rotation = piece.GetDefaultRotation();
+							piece.transform.position = Vector3.Lerp(piece.transform.position, _targetPositions[_playerPiecesInsidePenaltyArea.IndexOf(piece)], (progress * 6 - 1.0f) / 4.0f) + Vector3.up * Mathf.Sin(Mathf.PI * (progress * 6 - 1.0f) / 5.0f) * movePlayerPieceWithBallHeight;
+							piece.rigidbody.isKinematic = false;
+							piece.rigidbody.useGravity = true;
 						}
 					}
 					else {
@@ -1268,8 +1268,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	private bool IsLatestCollisionPlayer1(PlayerPiece playerPiece) {
-		foreach(PlayerPiece PP in player1Pieces){
-			if (playerPiece == PP) {
+		foreach(PlayerPiece piece in player1Pieces){
+			if (playerPiece == piece) {
 				return true;
 			}
 		}
@@ -1280,8 +1280,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	private bool IsLatestCollisionPlayer2(PlayerPiece playerPiece) {
-		foreach(PlayerPiece PP in player2Pieces){
-			if (playerPiece == PP) {
+		foreach(PlayerPiece piece in player2Pieces){
+			if (playerPiece == piece) {
 				return true;
 			}
 		}
