@@ -948,8 +948,7 @@ public class GameController : MonoBehaviour {
 		// isGoalKeeper.
 		player1GoalKeeper.isGoalKeeper = true;
 		player1GoalKeeper.player = currentGame.player1;
-		JerseyPurchase jers = playerOneColor;
-		SetPlayerColor (player1Pieces, player1GoalKeeper, jers.teamJersey, jers.teamState, player1AnimatedPiece);
+		SetPlayerColor (player1Pieces, player1GoalKeeper, playerOneColor.teamJersey, playerOneColor.teamState, player1AnimatedPiece);
 
 		
 		foreach (PlayerPiece piece in player2Pieces) {
@@ -958,8 +957,7 @@ public class GameController : MonoBehaviour {
 		}
 		player2GoalKeeper.isGoalKeeper = true;
 		player2GoalKeeper.player = currentGame.player2;
-		JerseyPurchase jers1 = playerTwoColor;
-		SetPlayerColor (player2Pieces, player2GoalKeeper, jers1.teamJersey, jers1.teamState, player2AnimatedPiece);
+		SetPlayerColor (player2Pieces, player2GoalKeeper, playerTwoColor.teamJersey, playerTwoColor.teamState, player2AnimatedPiece);
 	}
 	protected void SetPlayerColor(List<PlayerPiece> playerPieces, PlayerPiece goalKeeper, TeamJersey teamJersey, TeamState teamState, PlayerPiece animatedPlayer) {
 		foreach (PlayerPiece piece in playerPieces) {
