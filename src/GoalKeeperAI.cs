@@ -12,7 +12,7 @@ public class GoalKeeperAI : MonoBehaviour {
     bool _started = false;
     float _startTime;
 
-    float _factor1, _factor2, _factor3;
+    float _frequency1, _frequency2, _frequency3;
 
     void Start () {
 	}
@@ -25,16 +25,16 @@ public class GoalKeeperAI : MonoBehaviour {
             {
                 // Frequencies are drawn once per shooting phase, in [1,4), [2,5) and [3,6), so the
                 // three sines drift out of step.
-                _factor1 = Random.value * 3 + 1;
-                _factor2 = Random.value * 3 + 2;
-                _factor3 = Random.value * 3 + 3;
+                _frequency1 = Random.value * 3 + 1;
+                _frequency2 = Random.value * 3 + 2;
+                _frequency3 = Random.value * 3 + 3;
                 _startTime = Time.time;
                 _started = true;
             }
 
             // The mean of three sines stays in [-1,1], so the keeper never strays more than
             // goalArea.y/2 from its base z.
-            float factor = (Mathf.Sin(Time.time*_factor1) + Mathf.Sin(Time.time*_factor2) + Mathf.Sin(Time.time*_factor3))/3;
+            float factor = (Mathf.Sin(Time.time*_frequency1) + Mathf.Sin(Time.time*_frequency2) + Mathf.Sin(Time.time*_frequency3))/3;
             Vector3 goalKeeperPosition = PlayingField.GetGoalKeeperPosition(GameController.GetOponentGoalKeeper().player) +
                 new Vector3(0,0,factor*PlayingField.instance.goalArea.y/2f);
             GameController.GetOponentGoalKeeper().rigidbody.constraints = RigidbodyConstraints.FreezeRotation;

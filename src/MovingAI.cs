@@ -271,15 +271,15 @@ public class MovingAI : MonoBehaviour {
             SetupRandomBackwardMove();
             return;
         }
-        PlayerPiece nearestOpenent = playerPieces[Random.Range(0, playerPieces.Count)];
-        _playersCovered.Add(nearestOpenent);
+        PlayerPiece opponentToCover = playerPieces[Random.Range(0, playerPieces.Count)];
+        _playersCovered.Add(opponentToCover);
         PlayerPiece nearestPlayer = null;
         // Own piece nearest that opponent, skipping pieces already moved this turn.
         foreach (PlayerPiece playerPiece in GameController.GetCurrentPlayerPieces())
         {
             if ((nearestPlayer == null ||
-                    Vector3.Distance(nearestOpenent.transform.position, playerPiece.transform.position) <
-                    Vector3.Distance(nearestOpenent.transform.position, nearestPlayer.transform.position)))
+                    Vector3.Distance(opponentToCover.transform.position, playerPiece.transform.position) <
+                    Vector3.Distance(opponentToCover.transform.position, nearestPlayer.transform.position)))
             {
                 if (!_playersAlreadyMoved.Contains(playerPiece))
                 {
@@ -290,8 +290,8 @@ public class MovingAI : MonoBehaviour {
         _piece = nearestPlayer;
         _playersAlreadyMoved.Add(_piece);
         // Stand 2 units from the opponent, on the side facing the ball.
-        _pieceTargetPos = nearestOpenent.transform.position +
-            (GameController.GetBall().transform.position - nearestOpenent.transform.position).normalized * 2;
+        _pieceTargetPos = opponentToCover.transform.position +
+            (GameController.GetBall().transform.position - opponentToCover.transform.position).normalized * 2;
     }
 
     void SetupRandomBackwardMove()

@@ -51,7 +51,7 @@ public class ShootingAI : MonoBehaviour {
             }
         }
         Vector3 target = Vector3.zero;
-        bool forward = false;
+        bool atGoal = false;
         // Shoot at goal if nobody is ahead of the holder, or with 50% chance when fewer than 3 are
         // ahead and the holder is in the attacking half.
         if (eligiblePlayers.Count == 0 ||
@@ -60,7 +60,7 @@ public class ShootingAI : MonoBehaviour {
             !horizontalIsPositive && GameController.currentGame.playerPieceWithBall.transform.position.x < 0)))
         {
             target = PlayingField.instance.bounds.x / 2 * (horizontalIsPositive ? Vector3.right : Vector3.left);
-            forward = true;
+            atGoal = true;
         }
         else
         {
@@ -92,7 +92,7 @@ public class ShootingAI : MonoBehaviour {
             power += (Random.value * 2 - 1) * 0.1f;
         }
         // Goal shots get 1.5x and passes 1.1x, then the result is capped at maxPower.
-        if (forward)
+        if (atGoal)
         {
             power *= 1.5f;
         }
