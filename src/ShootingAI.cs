@@ -107,8 +107,7 @@ public class ShootingAI : MonoBehaviour {
     Vector3 RandomizedVector(float distance)
     {
         float angle = Random.value * Mathf.PI * 2;
-        Vector3 vector = new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * distance;
-        return vector;
+        return new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * distance;
     }
 
     PlayerPiece PickPlayerToPassTo(List<PlayerPiece> playerPieces)
