@@ -110,16 +110,16 @@ public class SelectSwipeStartingTeam : MonoBehaviour
     void Update()
     {
         // Zero here, so it adds nothing to the size or the background height.
-        float headerHeight = 0;
+        float extraRowHeight = 0;
         size.x = Mathf.Min(Screen.width, _size.x);
         size.y = Mathf.Min(Screen.height, _size.y);
-        size.y += headerHeight;
+        size.y += extraRowHeight;
 
         _header.size.x = size.x;
         _header.position = new Vector2((Screen.width - size.x) / 2.0f, (Screen.height - size.y) / 2.0f);
         _backgroundRect = new Rect((Screen.width - size.x) / 2.0f,
                                     (Screen.height - size.y) / 2.0f + _header.size.y,
-                                    size.x, size.y - _header.size.y - _acceptButton.size.y - headerHeight);
+                                    size.x, size.y - _header.size.y - _acceptButton.size.y - extraRowHeight);
 
         _acceptButton.size.x = size.x;
         _acceptButton.position = new Vector2((Screen.width - size.x) / 2.0f,

@@ -290,9 +290,9 @@ public class SwipePurchaseWindow : MonoBehaviour {
 	public void Show( TeamSelectState teamSelectState ) {
 		// Every Show starts on player one, whatever was chosen last time.
 		_playerCounter = 0;  
-		string tmpTeam = _playerCounter == 0 ? PurchaseInfoNew.getPlayerOneTeamJersey.getLocalizedShortTeamName : PurchaseInfoNew.getPlayerTwoTeamJersey.getLocalizedShortTeamName;
+		string teamName = _playerCounter == 0 ? PurchaseInfoNew.getPlayerOneTeamJersey.getLocalizedShortTeamName : PurchaseInfoNew.getPlayerTwoTeamJersey.getLocalizedShortTeamName;
 
-		_header.name = String.Format(Localization.Text(this.localizationKey + _playerCounter.ToString()) , tmpTeam);
+		_header.name = String.Format(Localization.Text(this.localizationKey + _playerCounter.ToString()) , teamName);
 
 		_teamSelectState = teamSelectState;
 		_switchPlayerButton.enabled = teamSelectState == TeamSelectState.MultiPlayer;
@@ -337,8 +337,8 @@ public class SwipePurchaseWindow : MonoBehaviour {
 		_playerCounter ++;
 		// Cycles between players 0 and 1.
 		_playerCounter = _playerCounter % 2;
-		string tmpTeam = _playerCounter == 0 ? PurchaseInfoNew.getPlayerOneTeamJersey.getLocalizedShortTeamName : PurchaseInfoNew.getPlayerTwoTeamJersey.getLocalizedShortTeamName;
-		_header.name = String.Format(Localization.Text(this.localizationKey + _playerCounter.ToString()) , tmpTeam);
+		string teamName = _playerCounter == 0 ? PurchaseInfoNew.getPlayerOneTeamJersey.getLocalizedShortTeamName : PurchaseInfoNew.getPlayerTwoTeamJersey.getLocalizedShortTeamName;
+		_header.name = String.Format(Localization.Text(this.localizationKey + _playerCounter.ToString()) , teamName);
 	}
 
 	private void BeginDrag() {

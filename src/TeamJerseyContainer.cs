@@ -14,7 +14,7 @@ public class TeamJerseyContainer {
 	/// <summary>
 	/// Only sets the team. Materials and store codes stay null until assigned.
 	/// </summary>
-	public TeamJerseyContainer (TeamJersey tj) {
-		teamEnum = tj;
+	public TeamJerseyContainer (TeamJersey teamJersey) {
+		teamEnum = teamJersey;
 	}
 }
