@@ -152,8 +152,8 @@ public class PurchaseJerseyWindow : MonoBehaviour {
     void Update () {
         // Clamps the window to the screen. With a 800x600 size on a 480x800 screen the window
         // becomes 480x600.
-        size.x = Mathf.Min((float) Screen.width, _size.x);
-        size.y = Mathf.Min((float) Screen.height, _size.y);
+        size.x = Mathf.Min(Screen.width, _size.x);
+        size.y = Mathf.Min(Screen.height, _size.y);
 
         _header.size.x = size.x;
         _header.position = new Vector2((Screen.width - size.x)/2, (Screen.height - size.y)/2);
@@ -167,7 +167,7 @@ public class PurchaseJerseyWindow : MonoBehaviour {
         _acceptButton.size.x = size.x;
         // Accept sits one button height above the back button, which is flush with the window's
         // bottom edge.
-        _acceptButton.position = new Vector2((Screen.width - size.x)/2, (Screen.height+size.y)/2-_acceptButton.size.y*2-0);
+        _acceptButton.position = new Vector2((Screen.width - size.x)/2, (Screen.height+size.y)/2-_acceptButton.size.y*2);
 
         _backButton.size.x = size.x;
         _backButton.position = new Vector2((Screen.width - size.x)/2, (Screen.height+size.y)/2-_backButton.size.y);

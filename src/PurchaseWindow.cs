@@ -94,8 +94,8 @@ public class PurchaseWindow : MonoBehaviour {
 	}
 	
 	void Update () {
-		size.x = Mathf.Min((float) Screen.width, _size.x);
-		size.y = Mathf.Min((float) Screen.height, _size.y);
+		size.x = Mathf.Min(Screen.width, _size.x);
+		size.y = Mathf.Min(Screen.height, _size.y);
 
 		_header.size.x = size.x;
 		_header.position = new Vector2((Screen.width - size.x)/2, (Screen.height - size.y)/2);

@@ -377,7 +377,7 @@ public class SelectJerseyTournamentWindow : MonoBehaviour
             {
                 // Slow drag snaps to the nearer page: more than half past a page moves to the next
                 // one.
-                if ((_scrollPosition.x / _contextRect.width) - (float)_index > 0.5f)
+                if ((_scrollPosition.x / _contextRect.width) - _index > 0.5f)
                     _index++;
             }
 

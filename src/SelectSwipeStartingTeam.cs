@@ -316,7 +316,7 @@ public class SelectSwipeStartingTeam : MonoBehaviour
             else
             {
                 // Slow drag rounds to the nearest page.
-                if ((_scrollPosition.x / _contextRect.width) - (float)_index > 0.5f)
+                if ((_scrollPosition.x / _contextRect.width) - _index > 0.5f)
                     _index++;
             }
 
