@@ -186,13 +186,13 @@ public class InGameGUI : MonoBehaviour {
 			float innerHeight = powerBarHeight - 2 * powerBarPadding;
 			// This is the filled width. Example: an inner width of 200 at power 0.25 gives 50
 			// filled and 150 empty.
-			float testVar = innerWidth * ShootingInterface.power;
+			float filledWidth = innerWidth * ShootingInterface.power;
 			
 			GUI.color = powerBarColor;
-			GUI.DrawTexture(new Rect(offset.x + (Screen.width - innerWidth)/2, offset.y + (Screen.height - powerBarHeight)/2 + powerBarPadding, testVar, innerHeight), whitePixel);
+			GUI.DrawTexture(new Rect(offset.x + (Screen.width - innerWidth)/2, offset.y + (Screen.height - powerBarHeight)/2 + powerBarPadding, filledWidth, innerHeight), whitePixel);
 			
 			GUI.color = powerBarEmptyColor;
-			GUI.DrawTexture(new Rect(offset.x + (Screen.width - innerWidth)/2 + testVar, offset.y + (Screen.height - powerBarHeight)/2 + powerBarPadding, innerWidth - testVar, innerHeight), whitePixel);
+			GUI.DrawTexture(new Rect(offset.x + (Screen.width - innerWidth)/2 + filledWidth, offset.y + (Screen.height - powerBarHeight)/2 + powerBarPadding, innerWidth - filledWidth, innerHeight), whitePixel);
 		}
 		
 		if(FlickoffController.showFlickOffButton)
