@@ -179,14 +179,14 @@ public class TournamentFinishWindow : MonoBehaviour {
         GUI.DrawTexture(new Rect(trophy.width * .5f, _teamDimensions.y + (_teamDimensions.y-trophy.height)/2f, trophy.width, trophy.height), trophy);
 
         // Assumes at least three teams; fewer would throw in DrawTeam.
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < teamsDisplayed; i++) {
             GUI.BeginGroup(new Rect(_teamOffset.x, _teamDimensions.y*(i+1), _teamDimensions.x, _teamDimensions.y));
             DrawTeam(i);
             GUI.EndGroup();
         }
         // Drawn half a row below the third place, leaving a visual gap.
-        if (playerTourContainer != null && playerTourContainer.position > 3) { //The player did not place within the top 3
-            GUI.BeginGroup(new Rect(_teamOffset.x, _teamDimensions.y*(3+1.5f), _teamDimensions.x, _teamDimensions.y));
+        if (playerTourContainer != null && playerTourContainer.position > teamsDisplayed) { //The player did not place within the top 3
+            GUI.BeginGroup(new Rect(_teamOffset.x, _teamDimensions.y*(teamsDisplayed+1.5f), _teamDimensions.x, _teamDimensions.y));
             DrawPlayerTeam();
             GUI.EndGroup();
         }
