@@ -36,7 +36,7 @@ public class MenuBuilder : MonoBehaviour {
 		
 		// The root itself gets no header, only its descendants that have children.
 		foreach(MenuButton button in menu.rootButton.children){
-			AddBackButton(button);
+			AddHeaderButton(button);
 		}
 	}
 	
@@ -112,14 +112,14 @@ public class MenuBuilder : MonoBehaviour {
 		return menuButton;
 	}
 
-	public void AddBackButton(MenuButton menuButton){
+	public void AddHeaderButton(MenuButton menuButton){
 		if(menuButton.children != null && menuButton.children.Count>0){
-			MenuButton backButton = CreateHeaderButton(menuButton);
-			backButton.parent = menuButton;
-			backButton.transform.parent = menuButton.transform;
+			MenuButton headerButton = CreateHeaderButton(menuButton);
+			headerButton.parent = menuButton;
+			headerButton.transform.parent = menuButton.transform;
 			
 			foreach(MenuButton childButton in menuButton.children){
-				AddBackButton(childButton);
+				AddHeaderButton(childButton);
 			}
 		}
 	}
